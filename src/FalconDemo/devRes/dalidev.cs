@@ -1,4 +1,4 @@
-using Knx.Sdk.Demos;
+using DcaApp = Knx.Sdk.Demos.DcaApp;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Linq;
+using FalconDemo.devRes;
+using Knx.Sdk.Demos.DcaApp.knxbus;
+using Xunit;
+
+namespace DcaApp.Tests
+{
+    public class BusTests
+    {
+        [Fact]
+        public void Test_levels_for_a_device_a_group_and_broadcast_reach_the_request_property()
+        {
+            Plugin.Start();
+
+            Assert.True(dalireq.bus_arc_control(0, 5, 200));
+            Assert.True(dalireq.bus_arc_control(1, 3, 100));
+            Assert.True(dalireq.bus_arc_control(2, 16, 254));
+            Plugin.WaitIdle();
+
+            Assert.Equal(new[] { new byte[] { 0x14, 0, 5, 200 }, new byte[] { 0x14, 1, 3, 100 }, new byte[] { 0x14, 2, 16, 254 } }, Plugin.Requests());
+        }
+
+        [Fact]
+        public void Sync_from_gateway_reads_the_status_bytes_then_the_configs_of_online_devices_only()
+        {
+            Plugin.Start();
+            dalidev.mDevicesSetting[0].nConfig.nOnline = true;
+            dalidev.mDevicesSetting[9].nConfig.nOnline = true;
+            var reads = new List<PropReqData>();
+            System.Func<byte[], PropReqData, int> hook = (data, req) => { if (req.nData == null && req.nPropId != 201 && req.nPropId != 203) lock (reads) reads.Add(req); return 0; };
+            DaliConnect.On_PropResult += hook;
+            try
+            {
+                Assert.True(dalireq.bus_query_device_local_all());
+                Plugin.WaitIdle();
+            }
+            finally
+            {
+                DaliConnect.On_PropResult -= hook;
+            }
+
+            Assert.Equal(new[] { 207, 1, 10 }, reads.Select(r => (int)r.nPropId));
+            Assert.Equal(64, reads[0].nElementNo);
+            Assert.Equal(27, reads[1].nElementNo);
+        }
+    }
+}
