@@ -44,5 +44,42 @@ namespace DcaApp.Tests
             Assert.Equal(64, reads[0].nElementNo);
             Assert.Equal(27, reads[1].nElementNo);
         }
+
+        [Fact]
+        public void Connecting_starts_the_worker_that_polls_the_operation_status_until_disconnected()
+        {
+            FalconDemo.bus.dalibus.dali_disconnect();
+            var reads = new List<int>();
+            System.Func<byte[], PropReqData, int> hook = (data, req) => { lock (reads) reads.Add(req.nPropId); return 0; };
+            DaliConnect.On_PropResult += hook;
+            try
+            {
+                Plugin.Start();
+                Plugin.WaitFor(() => { lock (reads) return reads.Contains(201); });
+            }
+            finally
+            {
+                DaliConnect.On_PropResult -= hook;
+            }
+            Assert.True(FalconDemo.bus.dalibus.DaliBusState);
+
+            FalconDemo.bus.dalibus.dali_disconnect();
+            Assert.False(FalconDemo.bus.dalibus.DaliBusState);
+        }
+
+        [Fact]
+        public void Addressing_and_a_bus_sync_queue_their_commands_and_terminate_drops_the_rest()
+        {
+            Plugin.Start();
+
+            Assert.True(dalireq.bus_assign_addr(1));
+            Assert.True(dalireq.bus_query_device(7, new List<byte>() { 0xff }));
+            Plugin.WaitIdle();
+            Assert.True(dalireq.bus_query_device(8, new List<byte>() { 0xff }));
+            dalireq.bus_Terminal();
+            Plugin.WaitIdle();
+
+            Assert.Equal(new[] { new byte[] { 0x01, 1 }, new byte[] { 0x02, 7, 0xff }, new byte[] { 0xf3 } }, Plugin.Requests());
+        }
     }
 }
