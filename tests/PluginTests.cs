@@ -48,5 +48,18 @@ namespace DcaApp.Tests
             main.OnDeviceAffectingOperationIsStarting(DcaLifeCycleEventReasons.Download, new[] { device });
             Assert.Equal(string.Empty, device.Comment);
         }
+
+        [Fact]
+        public void Disposing_the_plugin_stops_the_bus_worker()
+        {
+            var main = Plugin.Start();
+
+            main.Dispose();
+
+            Plugin.WaitFor(() => !FalconDemo.bus.dalibus.DaliBusState);
+            int reads = Plugin.Memory.Reads;
+            System.Threading.Thread.Sleep(2500);
+            Assert.Equal(reads, Plugin.Memory.Reads);
+        }
     }
 }

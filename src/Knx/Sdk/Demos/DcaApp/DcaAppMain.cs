@@ -58,6 +58,7 @@ namespace Knx.Sdk.Demos.DcaApp
 
         public void Dispose()
         {
+            FalconDemo.bus.dalibus.Dispose();
         }
 
         /// <summary>

@@ -989,6 +989,18 @@ namespace Knx.Sdk.Demos.DcaApp.View
         }
         private void lbDaliDebugOut(byte pAddr, byte[] pBytes, string pstring)
         {
+            // The bus worker thread calls this, so the line is added on the UI thread.
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.BeginInvoke(new invoke_debug_log(lbDaliDebugOut), pAddr, pBytes, pstring);
+                return;
+            }
+            string _line = "";
+            if (pAddr != 0xff) _line += pAddr.ToString() + ": ";
+            if (pBytes != null && pBytes.Length > 0) _line += devRes.appcomm.BytesToString(pBytes);
+            _line += pstring;
+            lb_DaliDebug.Items.Add(_line);
+            lb_DaliDebug.ScrollIntoView(_line);
         }
 
         private void cbo_language_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -10,7 +10,7 @@ namespace Knx.Sdk.Demos.DcaApp.wpfRes
     {
         private int level = 0;
         public bool exist = false;
-        public int DeviceType = 0;
+        public int DeviceType { get; set; } = 0;
         public int GroupNo = 0;
         public int DeviceNo
         {
