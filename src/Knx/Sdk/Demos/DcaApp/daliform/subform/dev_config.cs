@@ -363,9 +363,12 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             if (!pIsWrite) _row.Cells[2].ReadOnly = true;
             if (pCommand != "")
             {
-                _bc.FlatStyle = FlatStyle.Popup;
+                // Mono's button cell refuses Popup (and keeps no flat style at all), so the style is set only on .NET.
+                if (Type.GetType("Mono.Runtime") == null) _bc.FlatStyle = FlatStyle.Popup;
                 _bc.Value = pCommand;
-                _row.Cells[3] = _bc;
+                // The cell is replaced by remove and insert, since Mono's cell collection inserts on set.
+                _row.Cells.RemoveAt(3);
+                _row.Cells.Insert(3, _bc);
                 _row.Cells[3].Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
             }
             else
@@ -404,13 +407,15 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             // The combo arrow is hidden until the cell is edited. EditOnEnter opens the editor as
             // soon as the cell is entered.
             _cb.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
-            _row.Cells[2] = _cb;
+            _row.Cells.RemoveAt(2);
+            _row.Cells.Insert(2, _cb);
             if (!pIsWrite) _row.Cells[2].ReadOnly = true;
             if (pCommand != "")
             {
-                _bc.FlatStyle = FlatStyle.Popup;
+                if (Type.GetType("Mono.Runtime") == null) _bc.FlatStyle = FlatStyle.Popup;
                 _bc.Value = pCommand;
-                _row.Cells[3] = _bc;
+                _row.Cells.RemoveAt(3);
+                _row.Cells.Insert(3, _bc);
                 _row.Cells[3].Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
             }
             else
@@ -638,7 +643,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             if (mNowDeviceSetting.nConfig.nGroupNo > 15)
                 dgv_paraList.Rows[3].Cells[2].Value = ResourceCulture.GetString("lbl_Not_Join");
             else
-                dgv_paraList.Rows[3].Cells[2].Value = "Group " + mNowDeviceSetting.nConfig.nGroupNo.ToString();
+                dgv_paraList.Rows[3].Cells[2].Value = dalicomm.dicGroupNo[mNowDeviceSetting.nConfig.nGroupNo];
             // The device type is known only after the unit has answered. Offline units show a
             // dash.
             if (mNowDeviceSetting.nConfig.nOnline)
