@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Knx.Ets.Common.Types;
 using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.Project;
 
