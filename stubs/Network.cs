@@ -72,6 +72,11 @@ namespace Knx.Ets.Sdk.Network
         }
 
         /// <summary>
+        /// How many of the next reads the gateway leaves unanswered, as a busy device does; only a test sets it.
+        /// </summary>
+        public int Unanswered { get; set; }
+
+        /// <summary>
         /// Stores pData at element pStart (1-based) of the property; each element is pData.Length / pCount bytes.
         /// </summary>
         public void Put(byte pObjIndex, byte pPropId, ushort pStart, ushort pCount, byte[] pData)
@@ -93,6 +98,11 @@ namespace Knx.Ets.Sdk.Network
             lock (mProperties)
             {
                 mReads++;
+                if (Unanswered > 0)
+                {
+                    Unanswered--;
+                    throw new TimeoutException("The gateway did not answer.");
+                }
                 var bytes = Property(pObjIndex, pPropId);
                 for (int i = 0; i < result.Length && offset + i < bytes.Count; i++) result[i] = bytes[offset + i];
             }

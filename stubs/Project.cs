@@ -3,6 +3,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.MasterData;
@@ -63,8 +64,10 @@ namespace Knx.Ets.Sdk.Project
         }
     }
 
-    public class Device : DomObject
+    public class Device : DomObject, INotifyPropertyChanged
     {
+        private CompletionStatus mCompletionStatus;
+
         public Device(Project pProject, string pId, string pName, int pAddress)
         {
             Root = pProject.Root;
@@ -89,7 +92,20 @@ namespace Knx.Ets.Sdk.Project
             get { return Address != 0; }
         }
         public int ReadMaxApduLength { get; set; } = 55;
-        public CompletionStatus CompletionStatus { get; set; }
+        public ObservableCollection<ParameterInstanceRef> ParameterInstanceRefs { get; } = new ObservableCollection<ParameterInstanceRef>();
+        public ObservableCollection<ComObjectInstanceRef> ComObjectInstanceRefs { get; } = new ObservableCollection<ComObjectInstanceRef>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public CompletionStatus CompletionStatus
+        {
+            get { return mCompletionStatus; }
+            set
+            {
+                mCompletionStatus = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("CompletionStatus"));
+            }
+        }
 
         public override string ToString()
         {

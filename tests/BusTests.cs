@@ -81,5 +81,20 @@ namespace DcaApp.Tests
 
             Assert.Equal(new[] { new byte[] { 0x01, 1 }, new byte[] { 0x02, 7, 0xff }, new byte[] { 0xf3 } }, Plugin.Requests());
         }
+
+        [Fact]
+        public void A_retried_read_of_the_first_device_config_asks_for_property_0x81_again()
+        {
+            Plugin.Start();
+            FalconDemo.bus.dalibus.dali_disconnect();
+            Plugin.Memory.Put(7, 0x81, 1, 1, new byte[] { 0x5A });
+            Assert.True(DaliConnect.Connect());
+            Plugin.Memory.Unanswered = 1;
+
+            var data = DaliConnect.Property_Read(new PropReqData() { nObjectIndex = 7, nPropId = 1, nStartIndex = 1, nElementNo = 1, nDPT = Knx.Ets.Common.Types.Enumerations.PropType.N8 });
+            DaliConnect.DisConnect();
+
+            Assert.Equal(new byte[] { 0x5A }, data);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using FalconDemo.devRes;
+using Knx.Sdk.Demos.DcaApp.wpfRes;
 using Xunit;
 
 namespace DcaApp.Tests
@@ -46,6 +47,35 @@ namespace DcaApp.Tests
             Assert.NotEqual("Corridor", dalidev.mDevicesSetting[4].nDesc);
             Assert.Equal(0xff, dalidev.mDevicesSetting[4].nConfig.nSceneLevel[0]);
             Assert.Equal(17, dalidev.mGroupsSetting.Length);
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void An_export_that_cannot_be_written_reports_failure()
+        {
+            Plugin.Start();
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "config.json");
+
+            Assert.False(dalidev.SaveConfig(path));
+            Assert.False(configFile.ExportConfig(path, new DaliChannelSetting[2]));
+        }
+
+        [Fact]
+        public void A_file_open_elsewhere_imports_while_it_is_only_read_and_fails_cleanly_while_locked()
+        {
+            Plugin.Start();
+            string path = Path.GetTempFileName();
+            Assert.True(dalidev.SaveConfig(path));
+
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.True(dalidev.ReadConfig(path));
+            }
+            var settings = new DaliChannelSetting[0];
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.False(configFile.ImportConfig(path, ref settings));
+            }
             File.Delete(path);
         }
     }

@@ -39,5 +39,22 @@ namespace DcaApp.Tests
             Assert.Equal(16, dalidev.GetGroupNobyRegValue(0x01, 0x04));
             Assert.Equal(16, dalidev.GetGroupNobyRegValue(0, 0));
         }
+
+        [Fact]
+        public void An_online_device_is_reported_present_with_its_type_and_config()
+        {
+            dalidev.InitConfig(Plugin.Gateway.Id);
+            dalidev.ChangeChannel(0);
+            dalidev.mDevicesSetting[9].nConfig.nOnline = true;
+            dalidev.mDevicesSetting[9].nConfig.nDeviceTye = 6;
+            var config = new DALIDevConfig();
+
+            Assert.True(dalidev.GetOnlineDeviceExistStatusByAddr(9, out int type));
+            Assert.Equal(6, type);
+            Assert.True(dalidev.GetOnlineConfigByAddr(9, ref config));
+            Assert.Equal(6, config.nDeviceTye);
+            Assert.False(dalidev.GetOnlineDeviceExistStatusByAddr(10, out type));
+            Assert.False(dalidev.GetOnlineConfigByAddr(10, ref config));
+        }
     }
 }

@@ -137,5 +137,26 @@ namespace DcaApp.Tests
             Assert.Equal(254, dalidev.mDevicesSetting[4].nConfig.nMaxLevel);
             Assert.Equal(255, dalidev.mDevicesSetting[4].nConfig.nSceneLevel[0]);
         }
+
+        [Fact]
+        public void Switching_the_config_form_between_a_group_and_a_device_rebuilds_its_rows()
+        {
+            Plugin.Start();
+            using (var form = OpenConfig(true, 2))
+            {
+                var grid = Grid(form);
+                form.mModifyIsGroup = false;
+                form.mModifyNo = 4;
+                form.UpdateConfigToModify();
+                Assert.Equal(30, grid.Rows.Count);
+                Assert.Equal("5", grid.Rows[0].Cells[2].Value);
+
+                form.mModifyIsGroup = true;
+                form.mModifyNo = 2;
+                form.UpdateConfigToModify();
+                Assert.Equal(11, grid.Rows.Count);
+                Assert.Equal("3", grid.Rows[0].Cells[2].Value);
+            }
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace DcaApp.Tests
         }
 
         [Fact]
-        public void Comments_are_cleared_for_operations_but_not_when_the_property_window_opens()
+        public void Comments_are_kept_for_operations_and_when_the_property_window_opens()
         {
             var project = new Project();
             var device = new Device(project, "P-1_DI-2", "gateway", 0x1102) { Comment = "keep" };
@@ -46,7 +46,7 @@ namespace DcaApp.Tests
             Assert.Equal("keep", device.Comment);
 
             main.OnDeviceAffectingOperationIsStarting(DcaLifeCycleEventReasons.Download, new[] { device });
-            Assert.Equal(string.Empty, device.Comment);
+            Assert.Equal("keep", device.Comment);
         }
 
         [Fact]

@@ -11,11 +11,19 @@ namespace json
 
         /// <summary>
         /// Writes the channel settings array as one JSON text in UTF-8, replacing any existing
-        /// file; returns false if serializing or writing throws.
+        /// file; returns false if opening, serializing or writing throws.
         /// </summary>
         public static bool dali_save_config(string pPath,DaliChannelSetting[] pDaliConfig)
         {
-            var fs = new FileStream(pPath, FileMode.Create);
+            FileStream fs;
+            try
+            {
+                fs = new FileStream(pPath, FileMode.Create);
+            }
+            catch
+            {
+                return false;
+            }
             try
             {
                 if (!File.Exists(pPath))
@@ -40,8 +48,8 @@ namespace json
         }
 
         /// <summary>
-        /// Leaves pDaliConfig untouched and returns false when the file is absent or reading or
-        /// parsing throws.
+        /// Leaves pDaliConfig untouched and returns false when the file is absent or opening, reading
+        /// or parsing throws. The file is opened for reading only.
         /// </summary>
         public static bool dali_read_config(string pPath, ref DaliChannelSetting[] pDaliConfig)
         {
@@ -49,7 +57,15 @@ namespace json
             {
                 return false;
             }
-            FileStream fs = new FileStream(pPath, FileMode.Open);
+            FileStream fs;
+            try
+            {
+                fs = new FileStream(pPath, FileMode.Open, FileAccess.Read);
+            }
+            catch
+            {
+                return false;
+            }
             if (fs == null)
             {
                 fs.Close();

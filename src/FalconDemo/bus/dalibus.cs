@@ -25,10 +25,10 @@ namespace FalconDemo.bus
         //---------------------------------------
         static Thread mHandleDaliBusRW = null;
         /// <summary>
-        /// A non-generic Queue shared by the UI thread that enqueues and the worker that dequeues.
-        /// mQueueLock is only a flag and does not lock.
+        /// A synchronized Queue shared by the UI thread that enqueues and clears and the worker that
+        /// dequeues; the worker counts and dequeues under its SyncRoot. mQueueLock is only a flag.
         /// </summary>
-        static Queue mDaliCmds = new Queue();
+        static Queue mDaliCmds = Queue.Synchronized(new Queue());
 
         // 关闭线程
         public static void Dispose()
@@ -153,8 +153,15 @@ namespace FalconDemo.bus
                     else
                     {
                         mQueueLock = true;
-                        MDaliReq = (DaliCmdReq)mDaliCmds.Dequeue();
+                        object MNext = null;
+                        lock (mDaliCmds.SyncRoot)
+                        {
+                            // A terminate may have emptied the queue since it was counted.
+                            if (mDaliCmds.Count > 0) MNext = mDaliCmds.Dequeue();
+                        }
                         mQueueLock = false;
+                        if (MNext == null) continue;
+                        MDaliReq = (DaliCmdReq)MNext;
                         // 转换为单次dali命令
                         if (!dalicomm.CreateDaliOncebyDaliReq(MDaliReq, ref MDaliOnce))
                         {
@@ -257,8 +264,14 @@ namespace FalconDemo.bus
                         if (!mDaliNowCmd.nIsProcess)
                         {
                             mQueueLock = true;
-                            DaliCmdReq MDaliReq = (DaliCmdReq)mDaliCmds.Dequeue();
+                            object MNext = null;
+                            lock (mDaliCmds.SyncRoot)
+                            {
+                                if (mDaliCmds.Count > 0) MNext = mDaliCmds.Dequeue();
+                            }
                             mQueueLock = false;
+                            if (MNext == null) continue;
+                            DaliCmdReq MDaliReq = (DaliCmdReq)MNext;
                             // 转换为单次dali命令
                             if (!dalicomm.CreateDaliOncebyDaliReq(MDaliReq, ref mDaliNowCmd))
                             {
@@ -343,7 +356,7 @@ namespace FalconDemo.bus
             {
                 if ((mHandleDaliBusRW.IsAlive)) return true;
             }
-            if (mDaliCmds == null) mDaliCmds = new Queue();
+            if (mDaliCmds == null) mDaliCmds = Queue.Synchronized(new Queue());
             mHandleDaliBusRW = new Thread(process_dalibus_cmd);
             mHandleDaliBusRW.IsBackground = true;
             // The lowest priority and background flag keep the polling from delaying the UI and
@@ -351,6 +364,7 @@ namespace FalconDemo.bus
             mHandleDaliBusRW.Priority = ThreadPriority.Lowest;
             mHandleDaliBusRW.Start();
             // 检测线程是否退出的定时器
+            if (mWatchTimer != null) mWatchTimer.Dispose();
             mWatchTimer = new Timer();
             mWatchTimer.Interval = 1000;
             mWatchTimer.Tick += MWatchTimer_Tick;

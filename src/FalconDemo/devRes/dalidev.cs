@@ -97,15 +97,14 @@ namespace FalconDemo.devRes
         public static bool GetOnlineDeviceExistStatusByAddr(int pAddr, out int pDevType)
         {
             pDevType = 0;
-            // Note that this returns false on every path; the result is only reported through
-            // pDevType.
+            // True only for an online device at a valid address; pDevType then holds its type.
             if (pAddr > 63) return (false);
 
             if (!mDevicesSetting[pAddr].nConfig.nOnline) return (false);
 
             pDevType = mDevicesSetting[pAddr].nConfig.nDeviceTye;
 
-            return (false);
+            return (true);
         }
 
         public static bool GetOnlineConfigByAddr(int pAddr, ref DALIDevConfig pConfig)
@@ -115,10 +114,10 @@ namespace FalconDemo.devRes
             if (!mDevicesSetting[pAddr].nConfig.nOnline) return (false);
 
             // Copies the whole struct, but nSceneLevel is an array, so it still refers to the same
-            // array as the live setting. The method returns false even after it copies.
+            // array as the live setting.
             pConfig = mDevicesSetting[pAddr].nConfig;
 
-            return (false);
+            return (true);
         }
 
 
@@ -255,15 +254,15 @@ namespace FalconDemo.devRes
             }
         }
 
-        public static void SaveConfig(string pPath)
+        public static bool SaveConfig(string pPath)
         {
             try
             {
-                DcaApp.wpfRes.configFile.ExportConfig(pPath, mCurrentGatewaySetting);
+                return DcaApp.wpfRes.configFile.ExportConfig(pPath, mCurrentGatewaySetting);
             }
             catch (Exception)
             {
-
+                return false;
             }
         }
 

@@ -241,14 +241,15 @@ namespace Knx.Sdk.Demos.DcaApp
         }
 
         /// <summary>
-        /// clears the Comment property of the given devices.
+        /// writes the Comment property of the given devices back unchanged, which touches each
+        /// device without losing the user's comment.
         /// </summary>
-        /// <param name="devices">devices whose comment is cleared.</param>
+        /// <param name="devices">devices whose comment is written.</param>
         private void EnforceWriteAccess(IEnumerable<Device> devices)
         {
             foreach (var device in devices)
             {
-                device.Comment = string.Empty;
+                device.Comment = device.Comment;
             }
         }
 
@@ -288,7 +289,7 @@ namespace Knx.Sdk.Demos.DcaApp
 
         public void OnDeviceAffectingOperationIsStarting(DcaLifeCycleEventReasons reason, IEnumerable<Device> affectedDevices)
         {
-            // clear the comment field of the affected devices
+            // touch the comment field of the affected devices
             if (reason != DcaLifeCycleEventReasons.DevicePropertyWindowOpening)
             {
                 EnforceWriteAccess(affectedDevices);

@@ -103,6 +103,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
                 this.initList(true);
 
                 this.InitDaliBus();
+				dispatcherTimer.Tick -= dispatcherTimer_Tick;
 				dispatcherTimer.Tick += dispatcherTimer_Tick;
 				dispatcherTimer.Interval = new TimeSpan(0, 0, 1);
 				dispatcherTimer.Start();                
@@ -294,8 +295,8 @@ namespace Knx.Sdk.Demos.DcaApp.View
 				if (this.mAutoSaveTimer < 1)
 				{
                     // This runs only after something has set the countdown, so the cache is saved
-                    // under the current device id.
-                    devRes.dalidev.SaveCacheConfig(DcaAppMain.Instance.NowDevice.Id);
+                    // under the current device id, the same id (null without a device) that load read.
+                    devRes.dalidev.SaveCacheConfig(DcaAppMain.Instance?.NowDevice?.Id);
 				}
 			}
 
@@ -380,7 +381,8 @@ namespace Knx.Sdk.Demos.DcaApp.View
 				// The page info object is created only on first load. Later calls reuse it and
 				// only refresh the channel text.
 				mainpageres.mPageInfo = new PageInfo();
-				mainpageres.mPageInfo.ConnectInfo = devRes.devlang.GetLangDesc("connect");
+				// An import passes here too, so the button caption follows the bus state.
+				mainpageres.mPageInfo.ConnectInfo = devRes.devlang.GetLangDesc(bus.dalibus.DaliBusState ? "disconnect" : "connect");
 				mainpageres.mPageInfo.DaliCmdInfo = "0";
 				mainpageres.mPageInfo.DalibusInfo = mBusVoltageAndCurrentInfo;
 				PageInfo.DataContext = mainpageres.mPageInfo;
@@ -626,7 +628,10 @@ namespace Knx.Sdk.Demos.DcaApp.View
 				return;
 			}
 			string _filename = dialog.FileName;
-			devRes.dalidev.SaveConfig(_filename);
+			if (!devRes.dalidev.SaveConfig(_filename))
+			{
+				MessageBox.Show("Export error");
+			}
 		}
 		private void ImportDaliConfig()
 		{
@@ -686,6 +691,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
             //init config
             bus.dalibus.dali_disconnect();
             //set bus info event
+            bus.dalibus.on_DaliBusChanged -= Dalibus_on_DaliBusChanged;
             bus.dalibus.on_DaliBusChanged += Dalibus_on_DaliBusChanged;
             KnxBus_EvenInit();
         }        
@@ -708,6 +714,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
         }
         private void KnxBus_EvenInit()
         {
+            knxbus.DaliConnect.On_PropResult -= Dalibus_On_PropResult;
             knxbus.DaliConnect.On_PropResult += Dalibus_On_PropResult;
         }
 

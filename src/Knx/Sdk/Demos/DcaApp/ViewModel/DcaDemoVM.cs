@@ -144,6 +144,10 @@ namespace Knx.Sdk.Demos.DcaApp.ViewModel
                         // place.
                         _project.AddinData.Delete(addInData);
                     }
+                    catch (Exception)
+                    {
+                        // no notes entry stored yet: the first save only adds one
+                    }
                     finally
                     {
                         // A null value would make GetBytes throw here.

@@ -12,7 +12,8 @@ namespace Knx.Sdk.Demos.DcaApp.ViewModel
 
     /// <summary>
     /// Wraps a Device for the list and marks it as DcaAppMain's current device when it is
-    /// constructed.
+    /// constructed. It views the device's active parameters and its group objects, and follows
+    /// the device's completion status and the current group object.
     /// </summary>
     public class DeviceWrapper : ViewModelBase
     {
@@ -27,6 +28,14 @@ namespace Knx.Sdk.Demos.DcaApp.ViewModel
         public DeviceWrapper(Device device)
         {
             _device = device;
+            if (_device != null)
+            {
+                _parameterRefViewSource = new CollectionViewSource() { Source = _device.ParameterInstanceRefs };
+                _parameterRefViewSource.Filter += OnParameterRefViewSourceOnFilter;
+                _comObjectSource = new CollectionViewSource() { Source = _device.ComObjectInstanceRefs };
+                ActiveComObjects.CurrentChanged += ActiveComObjectRefChanged;
+                _device.PropertyChanged += DeviceOnPropertyChanged;
+            }
             // Each construction replaces the current device, so after DcaDemoVM builds its list
             // the last device wrapped is the current one.
             DcaAppMain.SetNowDevice(device);
@@ -133,6 +142,13 @@ namespace Knx.Sdk.Demos.DcaApp.ViewModel
 
         public override void Dispose()
         {
+            if (_device != null)
+            {
+                _device.PropertyChanged -= DeviceOnPropertyChanged;
+                ActiveComObjects.CurrentChanged -= ActiveComObjectRefChanged;
+            }
+            // Assigning null disposes the last datapoint-type wrappers.
+            DatapointTypes = null;
             base.Dispose();
         }
     }

@@ -42,7 +42,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                     {
                         if (mHWConnect.Device.Address != DcaAppMain.Instance.NowDevice.Address)
                         {
-                            mHWConnect.Disconnect();
+                            mHWConnect.Dispose();
                             // The connection is created connectionless with index 0.
                             mHWConnect = new HawkDeviceConnection(DcaAppMain.Instance.NowDevice, 0, true);
                         }
@@ -51,6 +51,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                     }
                     else
                     {
+                        mHWConnect.Dispose();
                         mHWConnect = new HawkDeviceConnection(DcaAppMain.Instance.NowDevice, 0, true);
                     }
                 }
@@ -145,10 +146,6 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
         {
             try
             {
-                // Property id 0x01 is sent as 0x81. The request object is set back to 0x01 after
-                // the access, so callers see their own id.
-                if (pPropData.nPropId == 0x01) pPropData.nPropId = 0x81;
-
                 byte[] result = null;
 
                 // The read is attempted at most twice. A null result counts as a failure, and
@@ -156,6 +153,9 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                 int nTryCount = 2;
                 while (nTryCount > 0)
                 {
+                    // Property id 0x01 is sent as 0x81 on every attempt. The request object is set
+                    // back to 0x01 after the access, so callers see their own id.
+                    if (pPropData.nPropId == 0x01) pPropData.nPropId = 0x81;
                     result = mHWConnect.Property_Read(pPropData);
                     if (pPropData.nPropId == 0x81) pPropData.nPropId = 0x01;
 
@@ -345,7 +345,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                         if (e is NotSupportedException)
                         {
                             this.mDeviceManagement.Disconnect();
-
+                            this.mDeviceManagement.Dispose();
 
                             this.mDeviceManagement = DcaAppMain.Instance.ActiveProject.Root.CreateDeviceManagement(this.Device, false);
 

@@ -55,9 +55,9 @@ namespace Knx.Sdk.Demos.DcaApp.wpfRes
         {
             get {
                 if (GroupNo > 15) return "---";
-                // Fewer than 15 loaded groups gives an empty description instead of indexing past
+                // A group that is not loaded gives an empty description instead of indexing past
                 // the list.
-                if (mainpageres.mGroupConfig.Count < 15) return "";
+                if (mainpageres.mGroupConfig.Count <= GroupNo) return "";
                 return mainpageres.mGroupConfig[GroupNo].GroupDesc;
                 }
         }

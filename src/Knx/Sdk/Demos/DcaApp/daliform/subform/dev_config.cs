@@ -293,8 +293,8 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         {
             // The rows are rebuilt only when switching from the other layout or when the grid is
             // empty. Reopening the same kind of item keeps the existing rows and only refreshes
-            // their values.
-            if (!mModifyIsGroup && dgv_paraList.Rows.Count > 0) return;
+            // their values. The layout is told by its row count: 30 device rows, 11 group rows.
+            if (!mModifyIsGroup && dgv_paraList.Rows.Count == DeviceRowsIndex.TestTC + 1) return;
             btn_ReadFromDevice.Show();
 
             dgv_paraList.Rows.Clear();
@@ -325,7 +325,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         {
             // Same rebuild rule as for devices: the group rows are cleared and inserted again only
             // when the layout changes.
-            if (mModifyIsGroup && dgv_paraList.Rows.Count > 0) return;
+            if (mModifyIsGroup && dgv_paraList.Rows.Count == GroupRowsIndex.TestTC + 1) return;
                 btn_ReadFromDevice.Hide();
             dgv_paraList.Rows.Clear();
             dgv_insert(devlang.GetLangDesc("cgroup"), "", false, "");
@@ -498,8 +498,8 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             if (mNowGroupSetting.nConfig.nSystemFailureLevel >= 256) mNowGroupSetting.nConfig.nSystemFailureLevel = 256;
             dgv_paraList.Rows[7].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nSystemFailureLevel];
 
-            // The group's recall scene is capped at 15, while the device version caps it at 16.
-            if (mNowGroupSetting.nGotoScene >= 15) mNowGroupSetting.nGotoScene = 15;
+            // As for devices, an unknown recall scene shows as entry 16 ("not changed").
+            if (mNowGroupSetting.nGotoScene >= 16) mNowGroupSetting.nGotoScene = 16;
             dgv_paraList.Rows[9].Cells[2].Value = dalicomm.dicScene[mNowGroupSetting.nGotoScene];
 
             if (mNowGroupSetting.nTestLevel > 254) mNowGroupSetting.nTestLevel = 254;
