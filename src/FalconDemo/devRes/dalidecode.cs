@@ -95,32 +95,32 @@ namespace FalconDemo.devRes
             // through to "NOT DEFINE".
             DALI_CList mcmd = (DALI_CList)(pdata & 0x00ff);
 
-            if ((mcmd >= DALI_CList.GO_TO_SCENE_0) && (mcmd <= DALI_CList.GO_TO_SCENE_F))
+            if ((mcmd >= DALI_CList.GO_TO_SCENE_B) && (mcmd <= DALI_CList.GO_TO_SCENE_E))
             {
                 mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
                 mDaliCmd.nCmdDesc = "go to scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
 
-            if ((mcmd >= DALI_CList.STORE_DTR_AS_SCENE_0) && (mcmd <= DALI_CList.STORE_DTR_AS_SCENE_F))
+            if ((mcmd >= DALI_CList.STORE_DTR_AS_SCENE_B) && (mcmd <= DALI_CList.STORE_DTR_AS_SCENE_E))
             {
                 mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
                 mDaliCmd.nCmdDesc = "store DTR as scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
-            if ((mcmd >= DALI_CList.REMOVE_FROM_SCNEN_0) && (mcmd <= DALI_CList.REMOVE_FROM_SCNEN_F))
+            if ((mcmd >= DALI_CList.REMOVE_FROM_SCENE_B) && (mcmd <= DALI_CList.REMOVE_FROM_SCENE_E))
             {
                 mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
                 mDaliCmd.nCmdDesc = "remove from scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
-            if ((mcmd >= DALI_CList.ADD_TO_GROUP_0) && (mcmd <= DALI_CList.ADD_TO_GROUP_F))
+            if ((mcmd >= DALI_CList.ADD_TO_GROUP_B) && (mcmd <= DALI_CList.ADD_TO_GROUP_E))
             {
                 mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
                 mDaliCmd.nCmdDesc = "add to group (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
-            if ((mcmd >= DALI_CList.REMOVE_FROM_GROUP_0) && (mcmd <= DALI_CList.REMOVE_FROM_GROUP_F))
+            if ((mcmd >= DALI_CList.REMOVE_FROM_GOURP_B) && (mcmd <= DALI_CList.REMOVE_FROM_GOURP_E))
             {
                 mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
                 mDaliCmd.nCmdDesc = "remove from goup (" + mDaliCmd.nPara + ")";
@@ -132,11 +132,10 @@ namespace FalconDemo.devRes
                 mDaliCmd.nCmdDesc = "query scene level,scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
-            if ((mcmd >= DALI_CList.QUERY_APPLICATION_EXTEND_COMMAND) && (mcmd <= DALI_CList.QUERY_APPLICATION_EXTEND_COMMANDE))
+            if ((mcmd >= DALI_CList.QUERY_APP_EXT_CMD_B) && (mcmd <= DALI_CList.QUERY_APP_EXT_CMD_E))
             {
                 // The low nibble here is taken relative to the enum value, so it equals the offset
-                // within the range only if QUERY_APPLICATION_EXTEND_COMMAND sits on a multiple of
-                // 16.
+                // within the range only if QUERY_APP_EXT_CMD_B sits on a multiple of 16.
                 mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
                 mDaliCmd.nCmdDesc = "query application Ext. command." + mDaliCmd.nPara + ")";
                 return mDaliCmd;
@@ -160,22 +159,22 @@ namespace FalconDemo.devRes
                 case (byte)DALI_CList.CALL_STEP_DOWN:
                     mDaliCmd.nCmdDesc = "STEP DOWN";
                     break;
-                case (byte)DALI_CList.CALL_RECALL_MAX_LEVEL:
+                case (byte)DALI_CList.CALL_MAX_LEVEL:
                     mDaliCmd.nCmdDesc = "RECALL MAX LEVEL";
                     break;
-                case (byte)DALI_CList.CALL_RECALL_MIN_LEVEL:
+                case (byte)DALI_CList.CALL_MIN_LEVEL:
                     mDaliCmd.nCmdDesc = "RECALL MIN LEVEL";
                     break;
-                case (byte)DALI_CList.CALL_STEPDOWN_AND_ON:
+                case (byte)DALI_CList.CALL_STEP_DOWN_OFF:
                     mDaliCmd.nCmdDesc = "STEP DOWN AND OFF";
                     break;
-                case (byte)DALI_CList.CALL_ON_AND_STEP_UP:
+                case (byte)DALI_CList.CALL_STEP_UP_ON:
                     mDaliCmd.nCmdDesc = "ON AND STEP UP";
                     break;
-                case (byte)DALI_CList.CALL_RESET:
+                case (byte)DALI_CList.DEVICE_RESET:
                     mDaliCmd.nCmdDesc = "RESET";
                     break;
-                case (byte)DALI_CList.CALL_STORE_ACTUAL_LEVEL_IN_DTR:
+                case (byte)DALI_CList.STORE_ACTUAL_LEVEL_TO_DTR:
                     mDaliCmd.nCmdDesc = "STORE ACTUAL LEVEL IN THE DTR";
                     break;
                 case (byte)DALI_CList.STORE_DTR_AS_MAX_LEVEL:
@@ -184,7 +183,7 @@ namespace FalconDemo.devRes
                 case (byte)DALI_CList.STORE_DTR_AS_MIN_LEVEL:
                     mDaliCmd.nCmdDesc = "STORE THE DTR AS MIN LEVEL";
                     break;
-                case (byte)DALI_CList.STORE_DTR_AS_SYSTEM_FAILURE_LEVEL:
+                case (byte)DALI_CList.STORE_DTR_AS_SYS_FAILURE_LEVEL:
                     mDaliCmd.nCmdDesc = "STORE THE DTR AS SYSTEM FAILURE LEVEL";
                     break;
                 case (byte)DALI_CList.STORE_DTR_AS_POWER_ON_LEVEL:
@@ -193,10 +192,10 @@ namespace FalconDemo.devRes
                 case (byte)DALI_CList.STORE_DTR_AS_FADE_TIME:
                     mDaliCmd.nCmdDesc = "STORE THE DTR AS FADE TIME";
                     break;
-                case (byte)DALI_CList.STORE_DTR_AS_FADE_TIME_RATE:
+                case (byte)DALI_CList.STORE_DTR_AS_FADE_RATE:
                     mDaliCmd.nCmdDesc = "TORE THE DTR AS FADE RATE";
                     break;
-                case (byte)DALI_CList.STORE_DTR_AS_SHORT_ADDR:
+                case (byte)DALI_CList.STORE_DTR_AS_SHORT_ADDRESS:
                     mDaliCmd.nCmdDesc = "STORE DTR AS SHORT ADDRESS";
                     break;
                 case (byte)DALI_CList.QUERY_STATUS:

@@ -58,30 +58,19 @@ namespace FalconDemo.devRes
         CALL_MIN_LEVEL = 6,
         CALL_STEP_DOWN_OFF = 7,
         CALL_STEP_UP_ON = 8,
-        CALL_RECALL_MAX_LEVEL = CALL_MAX_LEVEL,
-        CALL_RECALL_MIN_LEVEL = CALL_MIN_LEVEL,
-        CALL_STEPDOWN_AND_ON = CALL_STEP_DOWN_OFF,
-        CALL_ON_AND_STEP_UP = CALL_STEP_UP_ON,
         CALL_GO_TO_SCENE_B = 0x10,
         CALL_GO_TO_SCENE_E = 0x1f,
         DEVICE_RESET = 0x20,
         STORE_ACTUAL_LEVEL_TO_DTR = 0x21,
-        CALL_RESET = DEVICE_RESET,
-        CALL_STORE_ACTUAL_LEVEL_IN_DTR = STORE_ACTUAL_LEVEL_TO_DTR,
         STORE_DTR_AS_MAX_LEVEL = 0x2a,
         STORE_DTR_AS_MIN_LEVEL = 0x2b,
         STORE_DTR_AS_SYS_FAILURE_LEVEL = 0x2c,
         STORE_DTR_AS_POWER_ON_LEVEL = 0x2d,
         STORE_DTR_AS_FADE_TIME = 0x2E,
         STORE_DTR_AS_FADE_RATE = 0x2F,
-        STORE_DTR_AS_SYSTEM_FAILURE_LEVEL = STORE_DTR_AS_SYS_FAILURE_LEVEL,
-        STORE_DTR_AS_FADE_TIME_RATE = STORE_DTR_AS_FADE_RATE,
         STORE_DTR_AS_SCENE_B = 0x40,
         STORE_DTR_AS_SCENE_E = 0x4F,
-        STORE_DTR_AS_SCENE_0 = STORE_DTR_AS_SCENE_B,
-        STORE_DTR_AS_SCENE_F = STORE_DTR_AS_SCENE_E,
         STORE_DTR_AS_SHORT_ADDRESS = 0x80,
-        STORE_DTR_AS_SHORT_ADDR = STORE_DTR_AS_SHORT_ADDRESS,
         QUERY_STATUS = 0x90,
         QUERY_BALLAST = 0x91,
         QUERY_LAMP_FAILURE = 0x92,
@@ -109,8 +98,6 @@ namespace FalconDemo.devRes
         #region  0x00-0x1f
         GO_TO_SCENE_B = 0x10,
         GO_TO_SCENE_E = 0x1f,
-        GO_TO_SCENE_0 = GO_TO_SCENE_B,
-        GO_TO_SCENE_F = GO_TO_SCENE_E,
         #endregion
         // 与广播的10bit奇偶处理结果相同
         #region  0x40-0x5f
@@ -118,8 +105,6 @@ namespace FalconDemo.devRes
         STORE_DTR_TO_SCENE_E = 0x4F,
         REMOVE_FROM_SCENE_B = 0x50,
         REMOVE_FROM_SCENE_E = 0x5F,
-        REMOVE_FROM_SCNEN_0 = REMOVE_FROM_SCENE_B,
-        REMOVE_FROM_SCNEN_F = REMOVE_FROM_SCENE_E,
         #endregion
 
         // 与广播的10bit奇偶处理结果相同
@@ -128,10 +113,6 @@ namespace FalconDemo.devRes
         ADD_TO_GROUP_E = 0x6F,
         REMOVE_FROM_GOURP_B = 0x70,
         REMOVE_FROM_GOURP_E = 0x7F,
-        ADD_TO_GROUP_0 = ADD_TO_GROUP_B,
-        ADD_TO_GROUP_F = ADD_TO_GROUP_E,
-        REMOVE_FROM_GROUP_0 = REMOVE_FROM_GOURP_B,
-        REMOVE_FROM_GROUP_F = REMOVE_FROM_GOURP_E,
         #endregion
         // 与广播的10bit奇偶处理结果相同
         #region  0xa0-0xbf
@@ -156,9 +137,7 @@ namespace FalconDemo.devRes
         // 与广播的10bit奇偶处理结果相同
         #region  0xe0-0xff
         QUERY_APP_EXT_CMD_B = 0xe0,
-        QUERY_APP_EXT_CMD_E = 0xff,
-        QUERY_APPLICATION_EXTEND_COMMAND = QUERY_APP_EXT_CMD_B,
-        QUERY_APPLICATION_EXTEND_COMMANDE = QUERY_APP_EXT_CMD_E
+        QUERY_APP_EXT_CMD_E = 0xff
         #endregion
     }
 
