@@ -215,7 +215,7 @@ namespace FalconDemo.bus
                         // 只查询数据的时候的处理
                         else
                         {
-                            var MReqVal = create_dali_prop_read((byte)MDaliOnce.nPropId, (short)MDaliOnce.nEleStartIndex, (short)MDaliOnce.nEleCnt, MDaliOnce.nPDT);
+                            var MReqVal = create_dali_prop_read((byte)MDaliOnce.nPropId, MDaliOnce.nEleStartIndex, MDaliOnce.nEleCnt, MDaliOnce.nPDT);
                             // 读取属性值
                             var MOpResult = DcaApp.knxbus.DaliConnect.Property_Read(MReqVal);
                             if (MOpResult == null)
@@ -329,7 +329,7 @@ namespace FalconDemo.bus
                         // 只查询数据的时候的处理
                         else
                         {
-                            var MReqVal = create_dali_prop_read((byte)mDaliNowCmd.nPropId, (short)mDaliNowCmd.nEleStartIndex, (short)mDaliNowCmd.nEleCnt, mDaliNowCmd.nPDT);
+                            var MReqVal = create_dali_prop_read((byte)mDaliNowCmd.nPropId, mDaliNowCmd.nEleStartIndex, mDaliNowCmd.nEleCnt, mDaliNowCmd.nPDT);
                             // 读取属性值
                             var MOpResult = DcaApp.knxbus.DaliConnect.Property_Read(MReqVal);
                             MessageBox.Show( MOpResult.ToString());
@@ -434,7 +434,7 @@ namespace FalconDemo.bus
             // expected result code.
             for (int i = 0; i < 4; i++)
             {
-                if (pOpResult[i * 2 + 1] == (byte)0xf2 && pOpResult[i * 2 + 2] == pResultCode)
+                if (pOpResult[i * 2 + 1] == 0xf2 && pOpResult[i * 2 + 2] == pResultCode)
                 {
                     return true;
                 }

@@ -549,7 +549,7 @@ namespace FalconDemo.devRes
                     case DaliCmdType.Local_DevConfig:
                         pOnceCmd.nRawCmd = null;
                         // Offline devices are skipped so no config read is queued for them.
-                        if (!dalidev.mDevicesSetting[(Byte)pReq.nPara[0]].nConfig.nOnline) return false;
+                        if (!dalidev.mDevicesSetting[pReq.nPara[0]].nConfig.nOnline) return false;
                         pOnceCmd.nPDT = PropType.SignedChar;
                         // Each channel has 64 device properties starting at 1: device 5 on channel
                         // 1 uses property 5 + 1 + 64 = 70.

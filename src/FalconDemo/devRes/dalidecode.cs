@@ -53,11 +53,11 @@ namespace FalconDemo.devRes
                         mDaliCmd.nCmdDesc = "PROGRAM SHORT ADDRESS";
                         // The short address is in bits 1..6 of the data byte. For example, data
                         // 0x0B gives (0x0B/2)&0x3F = 5.
-                        mDaliCmd.nAddr = (byte)((pdata / 0x02) & 0x3f);
+                        mDaliCmd.nAddr = (pdata / 0x02) & 0x3f;
                         break;
                     case DALI_SPEC_CList.VERIFY_SHORT_ADDR:
                         mDaliCmd.nCmdDesc = "VERIFY SHORT ADDRESS";
-                        mDaliCmd.nAddr = (byte)((pdata / 0x02) & 0x3f);
+                        mDaliCmd.nAddr = (pdata / 0x02) & 0x3f;
                         break;
                     case DALI_SPEC_CList.QUERY_SHORT_ADDR:
                         mDaliCmd.nCmdDesc = "QUERY SHORT ADDRESS";
@@ -84,7 +84,7 @@ namespace FalconDemo.devRes
             if ((pdata & 0x0100) < 1)
             {
                 mDaliCmd.nCmdType = DaliTelegramType.DIRECT_CTRL;
-                mDaliCmd.nPara = (byte)(pdata & 0x00ff);
+                mDaliCmd.nPara = pdata & 0x00ff;
                 mDaliCmd.nCmdDesc = "DIRECT ARC POWER(" + mDaliCmd.nPara.ToString() + ")";
                 return mDaliCmd;
             }
@@ -97,38 +97,38 @@ namespace FalconDemo.devRes
 
             if ((mcmd >= DALI_CList.GO_TO_SCENE_B) && (mcmd <= DALI_CList.GO_TO_SCENE_E))
             {
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "go to scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
 
             if ((mcmd >= DALI_CList.STORE_DTR_AS_SCENE_B) && (mcmd <= DALI_CList.STORE_DTR_AS_SCENE_E))
             {
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "store DTR as scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
             if ((mcmd >= DALI_CList.REMOVE_FROM_SCENE_B) && (mcmd <= DALI_CList.REMOVE_FROM_SCENE_E))
             {
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "remove from scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
             if ((mcmd >= DALI_CList.ADD_TO_GROUP_B) && (mcmd <= DALI_CList.ADD_TO_GROUP_E))
             {
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "add to group (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
             if ((mcmd >= DALI_CList.REMOVE_FROM_GOURP_B) && (mcmd <= DALI_CList.REMOVE_FROM_GOURP_E))
             {
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "remove from goup (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
             if ((mcmd >= DALI_CList.QUERY_SCENE_LEVEL_0) && (mcmd <= DALI_CList.QUERY_SCENE_LEVEL_F))
             {
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "query scene level,scene (" + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
@@ -136,13 +136,13 @@ namespace FalconDemo.devRes
             {
                 // The low nibble here is taken relative to the enum value, so it equals the offset
                 // within the range only if QUERY_APP_EXT_CMD_B sits on a multiple of 16.
-                mDaliCmd.nPara = (byte)((int)mcmd & 0x0f);
+                mDaliCmd.nPara = (int)mcmd & 0x0f;
                 mDaliCmd.nCmdDesc = "query application Ext. command." + mDaliCmd.nPara + ")";
                 return mDaliCmd;
             }
 
 
-            switch ((byte)((DALI_CList)mcmd))
+            switch ((byte)mcmd)
             {
                 case (byte)DALI_CList.CALL_OFF:
                     mDaliCmd.nCmdDesc = "OFF";
@@ -411,15 +411,15 @@ namespace FalconDemo.devRes
                     // Only a register with at least one bit set changes nGroupNo, to its lowest
                     // set bit. An all-zero reply (0xFF from the helper) keeps the earlier value. A
                     // reply for groups 8-15 that arrives later overrides one from 0-7.
-                    int xTemp = get_groupNo_by_query(pData);
-                    if (xTemp < 8)
-                        pDevice.nGroupNo = get_groupNo_by_query(pData);
+                    int mLowGroupNo = get_groupNo_by_query(pData);
+                    if (mLowGroupNo < 8)
+                        pDevice.nGroupNo = mLowGroupNo;
                     break;
                 case DALI_CList.QUERY_GROUP_8_15:
                     pDevice.nGroup8_15 = pData;
-                    int xTemp1 = get_groupNo_by_query(pData);
-                    if (xTemp1 < 8)
-                        pDevice.nGroupNo = get_groupNo_by_query(pData) + 8;
+                    int mHighGroupNo = get_groupNo_by_query(pData);
+                    if (mHighGroupNo < 8)
+                        pDevice.nGroupNo = mHighGroupNo + 8;
                     break;
                 case DALI_CList.QUERY_DEVICE_TYPE:
                     pDevice.nDeviceTye = pData;

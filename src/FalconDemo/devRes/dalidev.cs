@@ -13,7 +13,7 @@ namespace FalconDemo.devRes
         /// </summary>
         static private byte mChannel = 0;
 
-        static public string mDcaDllPath = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+        static public string mDcaDllPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
         static public byte DaliChn { get { return (mChannel); } }
 
@@ -179,7 +179,7 @@ namespace FalconDemo.devRes
                 {
                     mCurrentGatewaySetting[i].nDevice[j].nConfig.nSceneLevel = new int[16];
                     mCurrentGatewaySetting[i].nDevice[j].nConfig.nDevStatus = 65535;
-                    mCurrentGatewaySetting[i].nDevice[j].nConfig.nFadeRate = 1; ;
+                    mCurrentGatewaySetting[i].nDevice[j].nConfig.nFadeRate = 1;
                     mCurrentGatewaySetting[i].nDevice[j].nConfig.nFadeTime = 1;
                     mCurrentGatewaySetting[i].nDevice[j].nConfig.nMaxLevel = 0xfe;
                     mCurrentGatewaySetting[i].nDevice[j].nConfig.nMinLevel = 1;
@@ -202,7 +202,7 @@ namespace FalconDemo.devRes
 
                     mCurrentGatewaySetting[i].nGroup[j].nDesc = gr_str + (j + 1).ToString();
                     mCurrentGatewaySetting[i].nGroup[j].nConfig.nGroupNo = j;
-                    mCurrentGatewaySetting[i].nGroup[j].nConfig.nFadeRate = 1; ;
+                    mCurrentGatewaySetting[i].nGroup[j].nConfig.nFadeRate = 1;
                     mCurrentGatewaySetting[i].nGroup[j].nConfig.nFadeTime = 1;
                     mCurrentGatewaySetting[i].nGroup[j].nConfig.nMaxLevel = 0xfe;
                     mCurrentGatewaySetting[i].nGroup[j].nConfig.nMinLevel = 1;

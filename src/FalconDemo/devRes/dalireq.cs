@@ -140,7 +140,7 @@ namespace FalconDemo.devRes
             {
                 MBox = new List<byte>();
                 MBox.Add(pAddr);
-                MBox.AddRange(pConfig.Skip(i).Take(MStep).ToList());
+                MBox.AddRange(pConfig.Skip(i).Take(MStep));
                 dalibus.dali_cmd_request(DaliCmdType.ConfigSave, MBox.ToArray());
             }
             // Groups and broadcast (64 and above) have no local device entry to refresh.

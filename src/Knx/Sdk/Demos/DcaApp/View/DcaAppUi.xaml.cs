@@ -61,9 +61,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
             if (DcaAppMain.Instance != null)
             {
                 IInitializationContext iInitializationContext = DcaAppMain.Instance.IInitializationContext;
-                System.Xml.XmlDocument configuration = iInitializationContext.Configuration;
                 System.Xml.XmlDocument userConfiguration = iInitializationContext.UserConfiguration;
-                System.Xml.XmlNode node = userConfiguration.SelectSingleNode(string.Format("//{0}", DcaAppMain.Id));
                 System.Xml.XmlNode node_Language = userConfiguration.SelectSingleNode(string.Format("//{0}//{1}", DcaAppMain.Id, "Language"));
 
                 // Only the first two letters of the stored culture are matched, so "de-DE" or
@@ -71,7 +69,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
                 // thread culture.
                 if (node_Language != null && !string.IsNullOrEmpty(node_Language.InnerText) && node_Language.InnerText.Length > 2)
                 {
-                    var defaultL = lan.Where(d => d.Name.StartsWith(node_Language.InnerText.Substring(0, 2))).FirstOrDefault(); ;
+                    var defaultL = lan.Where(d => d.Name.StartsWith(node_Language.InnerText.Substring(0, 2))).FirstOrDefault();
                     cbo_language.SelectedItem = defaultL;
                     if (defaultL != null)
                     {
@@ -1016,7 +1014,6 @@ namespace Knx.Sdk.Demos.DcaApp.View
             if (DcaAppMain.Instance != null)
             {
                 IInitializationContext iInitializationContext = DcaAppMain.Instance.IInitializationContext;
-                System.Xml.XmlDocument configuration = iInitializationContext.Configuration;
                 System.Xml.XmlDocument userConfiguration = iInitializationContext.UserConfiguration;
                 System.Xml.XmlNode node = userConfiguration.SelectSingleNode(string.Format("//{0}", DcaAppMain.Id));
                 System.Xml.XmlNode node_Language = userConfiguration.SelectSingleNode(string.Format("//{0}//{1}", DcaAppMain.Id, "Language"));

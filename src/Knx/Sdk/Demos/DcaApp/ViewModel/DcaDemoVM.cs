@@ -121,7 +121,7 @@ namespace Knx.Sdk.Demos.DcaApp.ViewModel
                     var data = _project.AddinData[DcaAppMain.ProjectNotesId].Data;
                     // Notes are stored as UTF-8 bytes. An entry with null data reads as an empty
                     // string.
-                    return data != null ? System.Text.Encoding.UTF8.GetString(_project.AddinData[DcaAppMain.ProjectNotesId].Data) : string.Empty;
+                    return data != null ? System.Text.Encoding.UTF8.GetString(data) : string.Empty;
                 }
                 catch (Exception)
                 {

@@ -258,7 +258,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
 
                 public virtual void Dispose()
                 {
-                    this.mDevice = (Device)null;
+                    this.mDevice = null;
                 }
 
 
@@ -322,7 +322,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                         // maximum. For example, 55 and 15 give 15. It is applied only when
                         // positive.
                         ushort apduLength = (ushort)Math.Min(this.Device.ReadMaxApduLength, this.mDeviceManagement.MaxApduLength);
-                        if ((int)apduLength > 0)
+                        if (apduLength > 0)
                         {
                             this.mDeviceManagement.MaxUsedApduLength = apduLength;
                         }
@@ -357,15 +357,11 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                         // UnauthorizedAccessException.
                         while (retryCount >= 0)
                         {
-                            if (e is System.UnauthorizedAccessException)
-                            {
-                            }
-
                             try
                             {
                                 this.mDeviceManagement.Connect();
                                 ushort apduLength = (ushort)Math.Min(this.Device.ReadMaxApduLength, this.mDeviceManagement.MaxApduLength);
-                                if ((int)apduLength > 0)
+                                if (apduLength > 0)
                                 {
                                     this.mDeviceManagement.MaxUsedApduLength = apduLength;
                                 }
@@ -389,7 +385,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                 if (this.mDeviceManagement != null)
                 {
                     this.mDeviceManagement.Dispose();
-                    this.mDeviceManagement = (DeviceManagement)null;
+                    this.mDeviceManagement = null;
                 }
                 this.IsConnected = false;
 
@@ -412,21 +408,20 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
             if (this.mDeviceManagement != null)
             {
                 this.mDeviceManagement.Dispose();
-                this.mDeviceManagement = (DeviceManagement)null;
+                this.mDeviceManagement = null;
             }
             base.Dispose();
         }
 
         public override bool Property_Write(PropReqData pPropData)
         {
-            // nElementNo is passed as the element count. nStartIndex and nElementNo are truncated
-            // to ushort.
-            return this.WriteProperty((byte)7, pPropData.nPropId, pPropData.nDPT, pPropData.nData, (ushort)pPropData.nStartIndex, (ushort)pPropData.nElementNo);
+            // nElementNo is passed as the element count. nStartIndex is truncated to ushort.
+            return this.WriteProperty(7, pPropData.nPropId, pPropData.nDPT, pPropData.nData, (ushort)pPropData.nStartIndex, pPropData.nElementNo);
         }
 
         public override byte[] Property_Read(PropReqData pPropData)
         {
-            return this.ReadProperty((byte)7, pPropData.nPropId, pPropData.nDPT, (ushort)pPropData.nStartIndex, (ushort)pPropData.nElementNo);
+            return this.ReadProperty(7, pPropData.nPropId, pPropData.nDPT, (ushort)pPropData.nStartIndex, pPropData.nElementNo);
         }
         
         public byte[] ReadProperty(byte ObjIndex, byte pPropId, PropType pType, ushort index, ushort count)
@@ -467,7 +462,7 @@ namespace Knx.Sdk.Demos.DcaApp.knxbus
                 }
 
                 // The write goes to the device and also updates the project.
-                this.mDeviceManagement.WriteProperty((byte)ObjId, pPropId, pType, index, count, bytes, (byte[])null, WriteOptions.SendToDevice | WriteOptions.UpdateProject);
+                this.mDeviceManagement.WriteProperty(ObjId, pPropId, pType, index, count, bytes, null, WriteOptions.SendToDevice | WriteOptions.UpdateProject);
 
                 return true;
             }

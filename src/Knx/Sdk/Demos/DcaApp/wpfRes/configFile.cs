@@ -5,7 +5,7 @@ namespace Knx.Sdk.Demos.DcaApp.wpfRes
 {
     internal static class configFile
     {
-        public static string mDcaDllPath = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+        public static string mDcaDllPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
         public static bool ReadCacheConfig(string pDeviceid, ref FalconDemo.devRes.DaliChannelSetting[] pSaveConfig)
         {
             // The cache directory is fixed; each device uses "<device id>.json" inside it.

@@ -259,7 +259,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
                     // its reciprocal unit (1,000,000 / kelvin) before sending. For the default of
                     // 3000 this gives 333, sent as a high byte of 1 and a low byte of 77. The
                     // guard above keeps the divisor at 1 or more, so there is no division by zero.
-                    int TC_Val = (int)(1000000 / mNowGroupSetting.nTC);
+                    int TC_Val = 1000000 / mNowGroupSetting.nTC;
                     dalireq.bus_temperature_control((byte)nBusDu, (byte)pAddr, (byte)(TC_Val / 256), (byte)(TC_Val % 256));
                     break;
             }
@@ -283,7 +283,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
                     // Same kelvin-to-reciprocal conversion as for groups. For example, 4000 gives
                     // 250, sent as high byte 0 and low byte 250. Values under 1 return earlier, so
                     // this never divides by zero.
-                    int TC_Val = (int)(1000000 / mNowDeviceSetting.nTC);
+                    int TC_Val = 1000000 / mNowDeviceSetting.nTC;
                     dalireq.bus_temperature_control(0, (byte)pAddr, (byte)(TC_Val / 256), (byte)(TC_Val % 256));
                     break;
             }
@@ -345,10 +345,8 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         }
         private void dgv_insert(string pTitle, string pDefault, bool pIsWrite, string pCommand)
         {
-            DataGridViewComboBoxCell _cb;
             DataGridViewButtonCell _bc;
             DataGridViewRow _row;
-            _cb = new DataGridViewComboBoxCell();
             _bc = new DataGridViewButtonCell();
             _row = new DataGridViewRow();
             _row.CreateCells(dgv_paraList);
@@ -772,9 +770,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             mNowDeviceSetting.nUseOnlineFlag = false;
 
             dalidev.mDevicesSetting[mModifyNo] = mNowDeviceSetting;
-            if (dalireq.bus_config_store((byte)pAddr, _wcmd))
-            {
-            }
+            dalireq.bus_config_store((byte)pAddr, _wcmd);
         }
 
         private void Btn_Read_Click(object sender, EventArgs e)
