@@ -30,7 +30,7 @@ namespace FalconDemo.devRes
 
         static DaliChannelSetting[] mCurrentGatewaySetting;
 
-        static DaliUserSetting[] mCurrentmUserConfigBackup;
+        static DaliUserSetting[] mCurrentUserConfigBackup;
 
         static Dictionary<string, DaliChannelSetting[]> mAutoSaveData;
 
@@ -38,11 +38,11 @@ namespace FalconDemo.devRes
         {
             get
             {
-                return mCurrentmUserConfigBackup[mChannel & 1].nDevice;
+                return mCurrentUserConfigBackup[mChannel & 1].nDevice;
             }
             set
             {
-                mCurrentmUserConfigBackup[mChannel & 1].nDevice = value;
+                mCurrentUserConfigBackup[mChannel & 1].nDevice = value;
             }
         }
 
@@ -315,14 +315,14 @@ namespace FalconDemo.devRes
         /// </summary>
         static private void BackupAllChannelDaliConfig()
         {
-            mCurrentmUserConfigBackup = new DaliUserSetting[2];
+            mCurrentUserConfigBackup = new DaliUserSetting[2];
             for (int i = 0; i < 2; i++)
             {
-                mCurrentmUserConfigBackup[i].nDevice = new DALIDevConfig[64];
+                mCurrentUserConfigBackup[i].nDevice = new DALIDevConfig[64];
                 for (int j = 0; j < 64; j++)
                 {
                     CopyDaliConfig(mCurrentGatewaySetting[i].nDevice[j].nConfig,
-                        ref mCurrentmUserConfigBackup[i].nDevice[j]);
+                        ref mCurrentUserConfigBackup[i].nDevice[j]);
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace WpfApp1.subform
         /// it stays null otherwise, and closing the window saves only when it was created.
         /// </summary>
         private Knx.Sdk.Demos.DcaApp.daliform.subform.dev_config mMainFormConfig;
-        private Knx.Sdk.Demos.DcaApp.daliform.subform.dev_test nMainFormTest;
+        private Knx.Sdk.Demos.DcaApp.daliform.subform.dev_test mMainFormTest;
         public bool mIsConfigMode;
         public int[] mHostPara;
         /// <summary>
@@ -69,9 +69,9 @@ namespace WpfApp1.subform
             }
             else
             {
-                nMainFormTest = new Knx.Sdk.Demos.DcaApp.daliform.subform.dev_test();
-                nMainFormTest.TopLevel = false;
-                formHost.Child = nMainFormTest;
+                mMainFormTest = new Knx.Sdk.Demos.DcaApp.daliform.subform.dev_test();
+                mMainFormTest.TopLevel = false;
+                formHost.Child = mMainFormTest;
             }
         }
         public void SubFormUpdate()
@@ -92,7 +92,7 @@ namespace WpfApp1.subform
             }
             else
             {
-                nMainFormTest.UpdateGroupNo();
+                mMainFormTest.UpdateGroupNo();
             }
         }
     }

@@ -472,17 +472,17 @@ namespace Knx.Sdk.Demos.DcaApp.View
 
 			openWinForConfig(true, new[] { 1, _sel });
 		}
-		private bool GetDeviceNoAndLevel(out int pGroupNo, out int pValue)
+		private bool GetDeviceNoAndLevel(out int pDeviceNo, out int pValue)
 		{
 			DeviceConfig _da = (DeviceConfig)(mdg_CurrentDC.SelectedItem);
 			if (_da == null)
 			{
-				pGroupNo = pValue = 0;
+				pDeviceNo = pValue = 0;
 				return false;
 			}
 			else
 			{
-				pGroupNo = _da.DeviceNo;
+				pDeviceNo = _da.DeviceNo;
 				pValue = _da.Level;
 				return true;
 			}
@@ -691,7 +691,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
             //set bus info event
             bus.dalibus.on_DaliBusChanged -= Dalibus_on_DaliBusChanged;
             bus.dalibus.on_DaliBusChanged += Dalibus_on_DaliBusChanged;
-            KnxBus_EvenInit();
+            KnxBus_EventInit();
         }        
         /// <summary>
         /// This handler always returns 0 and is not attached here.
@@ -710,7 +710,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
             UpdatePageInfo();
             return 0;
         }
-        private void KnxBus_EvenInit()
+        private void KnxBus_EventInit()
         {
             knxbus.DaliConnect.On_PropResult -= Dalibus_On_PropResult;
             knxbus.DaliConnect.On_PropResult += Dalibus_On_PropResult;
@@ -769,7 +769,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
                         break;
                     case PID_BUS1_STATUS:
                     case PID_BUS2_STATUS:
-                        this.dali_dali_bus_info_resp(arg1);
+                        this.dali_bus_info_resp(arg1);
                         break;
                     case PID_REQ1_STATUS:
                         break;
@@ -877,7 +877,7 @@ namespace Knx.Sdk.Demos.DcaApp.View
                 this.dali_decode_status_resp(pStatus[i], pStatus[i + 1]);
             }
         }
-        private void dali_dali_bus_info_resp(byte[] pStatus)
+        private void dali_bus_info_resp(byte[] pStatus)
         {
             this.lbDaliDebugOut(0xff, pStatus, devRes.devlang.GetLangDesc("dalibus_info"));
             //voltage

@@ -46,7 +46,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform {
             resources.ApplyResources(this.btn_StoreDevice, "btn_StoreDevice");
             this.btn_StoreDevice.Name = "btn_StoreDevice";
             this.btn_StoreDevice.UseVisualStyleBackColor = true;
-            this.btn_StoreDevice.Click += new System.EventHandler(this.Button4_Click);
+            this.btn_StoreDevice.Click += new System.EventHandler(this.Btn_Store_Click);
             // 
             // btn_ReadFromDevice
             // 
@@ -116,7 +116,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform {
             resources.ApplyResources(this.btn_ApplyUserConfig, "btn_ApplyUserConfig");
             this.btn_ApplyUserConfig.Name = "btn_ApplyUserConfig";
             this.btn_ApplyUserConfig.UseVisualStyleBackColor = true;
-            this.btn_ApplyUserConfig.Click += new System.EventHandler(this.Button1_Click);
+            this.btn_ApplyUserConfig.Click += new System.EventHandler(this.Btn_ApplyUserConfig_Click);
             // 
             // iml_LightInd
             // 

@@ -239,18 +239,18 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         {
             // Group number 16 is sent with a different first argument (2 instead of 1), so one
             // code path serves both single groups 0..15 and address 16.
-            int nBusDu = 1;
+            int nAType = 1;
             if (pAddr == 16)
-                nBusDu = 2;
+                nAType = 2;
             switch (pEventRow)
             {
                 case 8:
                     if (mNowGroupSetting.nTestLevel > 254)
                         return;
-                    dalireq.bus_arc_control((byte)nBusDu, (byte)pAddr, (byte)mNowGroupSetting.nTestLevel);
+                    dalireq.bus_arc_control((byte)nAType, (byte)pAddr, (byte)mNowGroupSetting.nTestLevel);
                     break;
                 case 9:
-                     dalireq.bus_recall_scene((byte)nBusDu, (byte)pAddr, (byte)mNowGroupSetting.nGotoScene);
+                     dalireq.bus_recall_scene((byte)nAType, (byte)pAddr, (byte)mNowGroupSetting.nGotoScene);
                     break;
                 case 10:
                     if (mNowGroupSetting.nTC < 1) return;
@@ -260,7 +260,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
                     // 3000 this gives 333, sent as a high byte of 1 and a low byte of 77. The
                     // guard above keeps the divisor at 1 or more, so there is no division by zero.
                     int TC_Val = 1000000 / mNowGroupSetting.nTC;
-                    dalireq.bus_temperature_control((byte)nBusDu, (byte)pAddr, (byte)(TC_Val / 256), (byte)(TC_Val % 256));
+                    dalireq.bus_temperature_control((byte)nAType, (byte)pAddr, (byte)(TC_Val / 256), (byte)(TC_Val % 256));
                     break;
             }
         }
@@ -782,7 +782,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         
         }
 
-        private void Button4_Click(object sender, EventArgs e)
+        private void Btn_Store_Click(object sender, EventArgs e)
         {
             if (!mModifyIsGroup)
             {
@@ -813,7 +813,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
 
         private Button btn_ApplyUserConfig;
 
-        private void Button1_Click(object sender, EventArgs e)
+        private void Btn_ApplyUserConfig_Click(object sender, EventArgs e)
         {
             if (mModifyIsGroup) return;
             if (mModifyNo > 63) return;
