@@ -423,10 +423,10 @@ namespace FalconDemo.devRes
                 pOnceCmd.nWaitCnt = 0;
                 pOnceCmd.nPDT = Knx.Ets.Common.Types.Enumerations.PropType.OneBitSet;
                 pOnceCmd.nRawCmd = new List<byte>();
-                // Codes below 248 become one raw command written to the request property: the
-                // command byte first, then its parameters. Higher codes are local reads and set
-                // their own property.
-                if ((int)pReq.nCmd < 248)
+                // Codes below the Local_ types become one raw command written to the request
+                // property: the command byte first, then its parameters. The Local_ types are local
+                // reads and set their own property.
+                if (pReq.nCmd < DaliCmdType.Local_BusDev)
                 {
                     pOnceCmd.nPropId = PID_REQ_STATUS[dalichn];
                     pOnceCmd.nRawCmd.Add((Byte)pReq.nCmd);
@@ -470,10 +470,10 @@ namespace FalconDemo.devRes
                         break;
                     case DaliCmdType.ConfigSave:
                         pOnceCmd.nWaitCnt = 3;
-                        // The second parameter byte decides the result: 0x80 reads back one
-                        // device, otherwise a first parameter of 0x80 or more is treated as a
-                        // group store.
-                        if (pOnceCmd.nRawCmd[2] == 0x80)
+                        // The second parameter byte decides the result: a short-address store
+                        // reads back one device, otherwise a first parameter of 0x80 or more is
+                        // treated as a group store.
+                        if (pOnceCmd.nRawCmd[2] == (byte)DALI_CList.STORE_DTR_AS_SHORT_ADDRESS)
                         {
                             pOnceCmd.ResultOP = OPFinishCode.OPF_QUERY_ONE_Finised;
                         }

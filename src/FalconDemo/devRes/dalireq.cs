@@ -117,7 +117,7 @@ namespace FalconDemo.devRes
             if (!bus_check()) return false;
             // 0x80 marks a short-address store; the new address is sent as 2*addr+1, e.g.
             // destination 5 gives 11. Destinations above 127 overflow the byte cast.
-            byte[] MBox = new byte[] { pAddr, 0x80, (byte)(((pDestAddr) * 2) + 1) };
+            byte[] MBox = new byte[] { pAddr, (byte)DALI_CList.STORE_DTR_AS_SHORT_ADDRESS, (byte)(((pDestAddr) * 2) + 1) };
             dalibus.dali_cmd_request(DaliCmdType.ConfigSave, MBox);
             // Both the old and the new address are refreshed because the device moved between
             // them.
@@ -194,15 +194,15 @@ namespace FalconDemo.devRes
             // 0xff; any other value queues nothing and returns false.
             if (pAType == 0)
             {
-                MBox = new byte[] { (byte)(pAddr * 2 + 1), (byte)(0x10 + pSceneNo), 0, 1 };
+                MBox = new byte[] { (byte)(pAddr * 2 + 1), (byte)(DALI_CList.GO_TO_SCENE_B + pSceneNo), 0, 1 };
             }
             else if (pAType == 1)
             {
-                MBox = new byte[] { (byte)(pAddr * 2 + 1 + 0x80), (byte)(0x10 + pSceneNo), 0, 1 };
+                MBox = new byte[] { (byte)(pAddr * 2 + 1 + 0x80), (byte)(DALI_CList.GO_TO_SCENE_B + pSceneNo), 0, 1 };
             }
             else if (pAType == 2)
             {
-                MBox = new byte[] { 0xff, (byte)(0x10 + pSceneNo), 0, 1 };
+                MBox = new byte[] { 0xff, (byte)(DALI_CList.GO_TO_SCENE_B + pSceneNo), 0, 1 };
             }
             else return false;
 

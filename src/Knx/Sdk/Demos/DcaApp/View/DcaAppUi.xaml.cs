@@ -591,18 +591,18 @@ namespace Knx.Sdk.Demos.DcaApp.View
 					{
 						//Note Global cmd
 						//bus_checking
-						devRes.dalireq.bus_one_cmd(new byte[] { 0xa1, 0x00, 0x00, 0x01 });
+						devRes.dalireq.bus_one_cmd(new byte[] { (byte)DALI_SPEC_CList.TERMINATE, 0x00, 0x00, 0x01 });
 						//bus_checked
-						devRes.dalireq.bus_one_cmd(new byte[] { 0xa3, 0xff, 0x00, 0x01 });
+						devRes.dalireq.bus_one_cmd(new byte[] { (byte)DALI_SPEC_CList.DTR, 0xff, 0x00, 0x01 });
 						if (v_idx == 64)
 						{
-							devRes.dalireq.bus_one_cmd(new byte[] { 0xff, 0x80, 0x00, 0x01 });
+							devRes.dalireq.bus_one_cmd(new byte[] { 0xff, (byte)DALI_CList.STORE_DTR_AS_SHORT_ADDRESS, 0x00, 0x01 });
 						}
 						else
 						{
 							// The first byte is the index doubled plus one. For example, index 5
 							// sends 11 and index 63 sends 127.
-							devRes.dalireq.bus_one_cmd(new byte[] { (byte)((v_idx * 2 + 1) & 0xff), 0x80, 0x00, 0x01 });
+							devRes.dalireq.bus_one_cmd(new byte[] { (byte)((v_idx * 2 + 1) & 0xff), (byte)DALI_CList.STORE_DTR_AS_SHORT_ADDRESS, 0x00, 0x01 });
 						}
 					}
 				}
@@ -959,35 +959,35 @@ namespace Knx.Sdk.Demos.DcaApp.View
         }
         private string dali_decode_opf(byte pValue)
         {
-            switch (pValue)
+            switch ((OPFinishCode)pValue)
             {
-                case 0x01:
+                case OPFinishCode.OPF_ASS_Finished:
                     return devRes.devlang.GetLangDesc("opf_assginaddr");
-                case 0x02:
+                case OPFinishCode.OPF_ASS_QueryFast:
                     return devRes.devlang.GetLangDesc("opf_queryfast");
-                case 0x03:
+                case OPFinishCode.OPF_CHGG_Add_Finised:
                     return devRes.devlang.GetLangDesc("opf_groupadd");
-                case 0x04:
+                case OPFinishCode.OPF_CHGG_Remove_Finished:
                     return devRes.devlang.GetLangDesc("opf_groupremove");
-                case 0x05:
+                case OPFinishCode.OPF_QUERY_ONE_Finised:
                     return devRes.devlang.GetLangDesc("opf_querydevice");
-                case 0x06:
+                case OPFinishCode.OPF_QUERY_MANY_Finished:
                     return devRes.devlang.GetLangDesc("opf_querymany");
-                case 0x07:
+                case OPFinishCode.OPF_SEND_CMD:
                     return devRes.devlang.GetLangDesc("opf_onecmd");
-                case 0x08:
+                case OPFinishCode.OPF_QUERY_ONE_STEP:
                     return devRes.devlang.GetLangDesc("opf_querystep");
-                case 0x09:
+                case OPFinishCode.OPF_STORE_CHA_Finished:
                     return devRes.devlang.GetLangDesc("opf_changeaddrsucc");
-                case 0x0A:
+                case OPFinishCode.OPF_STORE_CHA_Failure:
                     return devRes.devlang.GetLangDesc("opf_changeaddrfail");
-                case 0x0B:
+                case OPFinishCode.OPF_STORE_DEV_CFG_Finished:
                     return devRes.devlang.GetLangDesc("opf_storedevcfg");
-                case 0x0C:
+                case OPFinishCode.OPF_STORE_GRP_CFG_Finished:
                     return devRes.devlang.GetLangDesc("opf_storegroupcfg");
-                case 0x0D:
+                case OPFinishCode.OPF_STORE_SCENE_Finished:
                     return devRes.devlang.GetLangDesc("opf_storescene");
-                case 0x0E:
+                case OPFinishCode.OPF_TC_Finished:
                     return devRes.devlang.GetLangDesc("opf_tccontrol");
             }
             return devRes.devlang.GetLangDesc("opf_unknown");

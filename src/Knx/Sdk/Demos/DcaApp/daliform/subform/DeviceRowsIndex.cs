@@ -5,8 +5,8 @@ using FalconDemo.devRes;
 namespace Knx.Sdk.Demos.DcaApp.daliform.subform
 {
     /// <summary>
-    /// Column indexes of the device grid. SceneLevel starts 16 columns, 11 to 26, one per scene, so
-    /// TestLevel is 27.
+    /// Row indexes of the config grid for a device. SceneLevel starts 16 rows, 11 to 26, one per scene,
+    /// so TestLevel is 27.
     /// </summary>
     static class DeviceRowsIndex
     {
@@ -27,7 +27,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         public const int TestTC = 29;
     }
     /// <summary>
-    /// Column indexes of the group grid, which has no type or scene columns.
+    /// Row indexes of the config grid for a group, which has no type or scene rows.
     /// </summary>
     static class GroupRowsIndex
     {

@@ -120,42 +120,42 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             btn_ReadFromDevice.Text = devlang.GetLangDesc("creaddevice");
             if (!mModifyIsGroup)
             {
-                dgv_paraList.Rows[0].Cells[1].Value = devlang.GetLangDesc("caddr");
-                dgv_paraList.Rows[1].Cells[1].Value = devlang.GetLangDesc("cdesc");
-                dgv_paraList.Rows[2].Cells[1].Value = devlang.GetLangDesc("cdevicetype");
-                dgv_paraList.Rows[3].Cells[1].Value = devlang.GetLangDesc("cgroup");
-                dgv_paraList.Rows[4].Cells[1].Value = devlang.GetLangDesc("cfadetime");
-                dgv_paraList.Rows[5].Cells[1].Value = devlang.GetLangDesc("cfaderate");
-                dgv_paraList.Rows[6].Cells[1].Value = devlang.GetLangDesc("cmaxlevel");
-                dgv_paraList.Rows[7].Cells[1].Value = devlang.GetLangDesc("cminlevel");
-                dgv_paraList.Rows[8].Cells[1].Value = devlang.GetLangDesc("cpoweronlevel");
-                dgv_paraList.Rows[9].Cells[1].Value = devlang.GetLangDesc("csystemfailurelevel");
-                dgv_paraList.Rows[10].Cells[1].Value = devlang.GetLangDesc("cphysminlevel");
+                dgv_paraList.Rows[DeviceRowsIndex.Addr].Cells[1].Value = devlang.GetLangDesc("caddr");
+                dgv_paraList.Rows[DeviceRowsIndex.Desc].Cells[1].Value = devlang.GetLangDesc("cdesc");
+                dgv_paraList.Rows[DeviceRowsIndex.DevType].Cells[1].Value = devlang.GetLangDesc("cdevicetype");
+                dgv_paraList.Rows[DeviceRowsIndex.Group].Cells[1].Value = devlang.GetLangDesc("cgroup");
+                dgv_paraList.Rows[DeviceRowsIndex.FadeTime].Cells[1].Value = devlang.GetLangDesc("cfadetime");
+                dgv_paraList.Rows[DeviceRowsIndex.FadeRate].Cells[1].Value = devlang.GetLangDesc("cfaderate");
+                dgv_paraList.Rows[DeviceRowsIndex.MaxLevel].Cells[1].Value = devlang.GetLangDesc("cmaxlevel");
+                dgv_paraList.Rows[DeviceRowsIndex.MinLevel].Cells[1].Value = devlang.GetLangDesc("cminlevel");
+                dgv_paraList.Rows[DeviceRowsIndex.PowerOnLevel].Cells[1].Value = devlang.GetLangDesc("cpoweronlevel");
+                dgv_paraList.Rows[DeviceRowsIndex.FailureLevel].Cells[1].Value = devlang.GetLangDesc("csystemfailurelevel");
+                dgv_paraList.Rows[DeviceRowsIndex.PhysMinLevel].Cells[1].Value = devlang.GetLangDesc("cphysminlevel");
                 for (int i = 0; i < 16; i++)
-                    dgv_paraList.Rows[11 + i].Cells[1].Value = devlang.GetLangDesc("cscene");
-                dgv_paraList.Rows[27].Cells[1].Value = devlang.GetLangDesc("ctestlevel");
-                dgv_paraList.Rows[28].Cells[1].Value = devlang.GetLangDesc("crecallscene");
-                dgv_paraList.Rows[29].Cells[1].Value = devlang.GetLangDesc("ctesttemp");
-                dgv_paraList.Rows[27].Cells[3].Value = devlang.GetLangDesc("csend");
-                dgv_paraList.Rows[28].Cells[3].Value = devlang.GetLangDesc("cgoto");
-                dgv_paraList.Rows[29].Cells[3].Value = devlang.GetLangDesc("csend");
+                    dgv_paraList.Rows[DeviceRowsIndex.SceneLevel + i].Cells[1].Value = devlang.GetLangDesc("cscene");
+                dgv_paraList.Rows[DeviceRowsIndex.TestLevel].Cells[1].Value = devlang.GetLangDesc("ctestlevel");
+                dgv_paraList.Rows[DeviceRowsIndex.GoToScene].Cells[1].Value = devlang.GetLangDesc("crecallscene");
+                dgv_paraList.Rows[DeviceRowsIndex.TestTC].Cells[1].Value = devlang.GetLangDesc("ctesttemp");
+                dgv_paraList.Rows[DeviceRowsIndex.TestLevel].Cells[3].Value = devlang.GetLangDesc("csend");
+                dgv_paraList.Rows[DeviceRowsIndex.GoToScene].Cells[3].Value = devlang.GetLangDesc("cgoto");
+                dgv_paraList.Rows[DeviceRowsIndex.TestTC].Cells[3].Value = devlang.GetLangDesc("csend");
             }
             else
             {
-                dgv_paraList.Rows[0].Cells[1].Value = devlang.GetLangDesc("cgroup");
-                dgv_paraList.Rows[1].Cells[1].Value = devlang.GetLangDesc("cdesc");
-                dgv_paraList.Rows[2].Cells[1].Value = devlang.GetLangDesc("cfadetime");
-                dgv_paraList.Rows[3].Cells[1].Value = devlang.GetLangDesc("cfaderate");
-                dgv_paraList.Rows[4].Cells[1].Value = devlang.GetLangDesc("cmaxlevel");
-                dgv_paraList.Rows[5].Cells[1].Value = devlang.GetLangDesc("cminlevel");
-                dgv_paraList.Rows[6].Cells[1].Value = devlang.GetLangDesc("cpoweronlevel");
-                dgv_paraList.Rows[7].Cells[1].Value = devlang.GetLangDesc("csystemfailurelevel");
-                dgv_paraList.Rows[8].Cells[1].Value = devlang.GetLangDesc("ctestlevel");
-                dgv_paraList.Rows[9].Cells[1].Value = devlang.GetLangDesc("crecallscene");
-                dgv_paraList.Rows[10].Cells[1].Value = devlang.GetLangDesc("ctesttemp");
-                dgv_paraList.Rows[8].Cells[3].Value = devlang.GetLangDesc("csend");
-                dgv_paraList.Rows[9].Cells[3].Value = devlang.GetLangDesc("cgoto");
-                dgv_paraList.Rows[10].Cells[3].Value = devlang.GetLangDesc("csend");
+                dgv_paraList.Rows[GroupRowsIndex.Addr].Cells[1].Value = devlang.GetLangDesc("cgroup");
+                dgv_paraList.Rows[GroupRowsIndex.Desc].Cells[1].Value = devlang.GetLangDesc("cdesc");
+                dgv_paraList.Rows[GroupRowsIndex.FadeTime].Cells[1].Value = devlang.GetLangDesc("cfadetime");
+                dgv_paraList.Rows[GroupRowsIndex.FadeRate].Cells[1].Value = devlang.GetLangDesc("cfaderate");
+                dgv_paraList.Rows[GroupRowsIndex.MaxLevel].Cells[1].Value = devlang.GetLangDesc("cmaxlevel");
+                dgv_paraList.Rows[GroupRowsIndex.MinLevel].Cells[1].Value = devlang.GetLangDesc("cminlevel");
+                dgv_paraList.Rows[GroupRowsIndex.PowerOnLevel].Cells[1].Value = devlang.GetLangDesc("cpoweronlevel");
+                dgv_paraList.Rows[GroupRowsIndex.FailureLevel].Cells[1].Value = devlang.GetLangDesc("csystemfailurelevel");
+                dgv_paraList.Rows[GroupRowsIndex.TestLevel].Cells[1].Value = devlang.GetLangDesc("ctestlevel");
+                dgv_paraList.Rows[GroupRowsIndex.GoToScene].Cells[1].Value = devlang.GetLangDesc("crecallscene");
+                dgv_paraList.Rows[GroupRowsIndex.TestTC].Cells[1].Value = devlang.GetLangDesc("ctesttemp");
+                dgv_paraList.Rows[GroupRowsIndex.TestLevel].Cells[3].Value = devlang.GetLangDesc("csend");
+                dgv_paraList.Rows[GroupRowsIndex.GoToScene].Cells[3].Value = devlang.GetLangDesc("cgoto");
+                dgv_paraList.Rows[GroupRowsIndex.TestTC].Cells[3].Value = devlang.GetLangDesc("csend");
             }
         }
         private void Dgv_paraList_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
@@ -244,15 +244,15 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
                 nAType = 2;
             switch (pEventRow)
             {
-                case 8:
+                case GroupRowsIndex.TestLevel:
                     if (mNowGroupSetting.nTestLevel > 254)
                         return;
                     dalireq.bus_arc_control((byte)nAType, (byte)pAddr, (byte)mNowGroupSetting.nTestLevel);
                     break;
-                case 9:
+                case GroupRowsIndex.GoToScene:
                      dalireq.bus_recall_scene((byte)nAType, (byte)pAddr, (byte)mNowGroupSetting.nGotoScene);
                     break;
-                case 10:
+                case GroupRowsIndex.TestTC:
                     if (mNowGroupSetting.nTC < 1) return;
 
                     // The test value is taken as a colour temperature in kelvin and converted to
@@ -269,15 +269,15 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
            
             switch (pEventRow)
             {
-                case 27:
+                case DeviceRowsIndex.TestLevel:
                     if (mNowDeviceSetting.nTestLevel > 254)
                         return;
                     dalireq.bus_arc_control(0, (byte)pAddr, (byte)mNowDeviceSetting.nTestLevel);
                     break;
-                case 28:
+                case DeviceRowsIndex.GoToScene:
                     dalireq.bus_recall_scene(0, (byte)pAddr, (byte)mNowDeviceSetting.nGotoScene);
                     break;
-                case 29:
+                case DeviceRowsIndex.TestTC:
                     if (mNowDeviceSetting.nTC < 1) return;
 
                     // Same kelvin-to-reciprocal conversion as for groups. For example, 4000 gives
@@ -433,28 +433,28 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             // this switch writes values into the wrong fields.
             switch (pRowsId)
             {
-                case 1: mNowGroupSetting.nDesc = pText;
+                case GroupRowsIndex.Desc: mNowGroupSetting.nDesc = pText;
                     break;
-                case 3: mNowGroupSetting.nConfig.nFadeRate = pValue;
+                case GroupRowsIndex.FadeRate: mNowGroupSetting.nConfig.nFadeRate = pValue;
                     break;
-                case 2: mNowGroupSetting.nConfig.nFadeTime = pValue;
+                case GroupRowsIndex.FadeTime: mNowGroupSetting.nConfig.nFadeTime = pValue;
                     break;
-                case 5: mNowGroupSetting.nConfig.nMinLevel = pValue;
+                case GroupRowsIndex.MinLevel: mNowGroupSetting.nConfig.nMinLevel = pValue;
                     break;
-                case 4: mNowGroupSetting.nConfig.nMaxLevel = pValue;
+                case GroupRowsIndex.MaxLevel: mNowGroupSetting.nConfig.nMaxLevel = pValue;
                     break;
-                case 6: mNowGroupSetting.nConfig.nPowerOnLevel = pValue;
+                case GroupRowsIndex.PowerOnLevel: mNowGroupSetting.nConfig.nPowerOnLevel = pValue;
                     break;
-                case 7: mNowGroupSetting.nConfig.nSystemFailureLevel = pValue;
+                case GroupRowsIndex.FailureLevel: mNowGroupSetting.nConfig.nSystemFailureLevel = pValue;
                     break;
-                case 8: mNowGroupSetting.nTestLevel = pValue;
+                case GroupRowsIndex.TestLevel: mNowGroupSetting.nTestLevel = pValue;
                     break;
-                case 9: mNowGroupSetting.nGotoScene = pValue;
+                case GroupRowsIndex.GoToScene: mNowGroupSetting.nGotoScene = pValue;
                     break;
                 // Text that cannot be parsed (including empty or too-large input) falls back to
                 // 3000 rather than keeping the previous value. This handler runs on every
                 // keystroke.
-                case 10:
+                case GroupRowsIndex.TestTC:
                     int _temp = 3000;
                     try {
                         _temp = int.Parse(pText);
@@ -473,37 +473,37 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             // 1-based.
             if (mModifyNo > 15)
             {                
-                dgv_paraList.Rows[0].Cells[2].Value = 255;
+                dgv_paraList.Rows[GroupRowsIndex.Addr].Cells[2].Value = 255;
             }
             else
-                dgv_paraList.Rows[0].Cells[2].Value = (mModifyNo + 1).ToString();
+                dgv_paraList.Rows[GroupRowsIndex.Addr].Cells[2].Value = (mModifyNo + 1).ToString();
             if (mNowGroupSetting.nDesc == null) mNowGroupSetting.nDesc = "";
-            dgv_paraList.Rows[1].Cells[2].Value = mNowGroupSetting.nDesc;
+            dgv_paraList.Rows[GroupRowsIndex.Desc].Cells[2].Value = mNowGroupSetting.nDesc;
             // Stored values outside the table range are clamped before indexing. Fade values are
             // capped at 16 and levels at 256. The lookup tables are expected to hold these top
             // keys as their "unknown" entries. Without the clamp, an out-of-range key would throw
             // on lookup.
             if (mNowGroupSetting.nConfig.nFadeRate >= 16) mNowGroupSetting.nConfig.nFadeRate = 16;
-            dgv_paraList.Rows[3].Cells[2].Value = dalicomm.dicFadeRate[mNowGroupSetting.nConfig.nFadeRate];
+            dgv_paraList.Rows[GroupRowsIndex.FadeRate].Cells[2].Value = dalicomm.dicFadeRate[mNowGroupSetting.nConfig.nFadeRate];
             if (mNowGroupSetting.nConfig.nFadeTime >= 16) mNowGroupSetting.nConfig.nFadeTime = 16;
-            dgv_paraList.Rows[2].Cells[2].Value = dalicomm.dicFadeTime[mNowGroupSetting.nConfig.nFadeTime];
+            dgv_paraList.Rows[GroupRowsIndex.FadeTime].Cells[2].Value = dalicomm.dicFadeTime[mNowGroupSetting.nConfig.nFadeTime];
             if (mNowGroupSetting.nConfig.nMinLevel >= 256) mNowGroupSetting.nConfig.nMinLevel = 256;
-            dgv_paraList.Rows[5].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nMinLevel];
+            dgv_paraList.Rows[GroupRowsIndex.MinLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nMinLevel];
             if (mNowGroupSetting.nConfig.nMaxLevel >= 256) mNowGroupSetting.nConfig.nMaxLevel = 256;
-            dgv_paraList.Rows[4].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nMaxLevel];
+            dgv_paraList.Rows[GroupRowsIndex.MaxLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nMaxLevel];
             if (mNowGroupSetting.nConfig.nPowerOnLevel >= 256) mNowGroupSetting.nConfig.nPowerOnLevel = 256;
-            dgv_paraList.Rows[6].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nPowerOnLevel];
+            dgv_paraList.Rows[GroupRowsIndex.PowerOnLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nPowerOnLevel];
             if (mNowGroupSetting.nConfig.nSystemFailureLevel >= 256) mNowGroupSetting.nConfig.nSystemFailureLevel = 256;
-            dgv_paraList.Rows[7].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nSystemFailureLevel];
+            dgv_paraList.Rows[GroupRowsIndex.FailureLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nConfig.nSystemFailureLevel];
 
             // As for devices, an unknown recall scene shows as entry 16 ("not changed").
             if (mNowGroupSetting.nGotoScene >= 16) mNowGroupSetting.nGotoScene = 16;
-            dgv_paraList.Rows[9].Cells[2].Value = dalicomm.dicScene[mNowGroupSetting.nGotoScene];
+            dgv_paraList.Rows[GroupRowsIndex.GoToScene].Cells[2].Value = dalicomm.dicScene[mNowGroupSetting.nGotoScene];
 
             if (mNowGroupSetting.nTestLevel > 254) mNowGroupSetting.nTestLevel = 254;
-            dgv_paraList.Rows[8].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nTestLevel];
+            dgv_paraList.Rows[GroupRowsIndex.TestLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowGroupSetting.nTestLevel];
 
-            dgv_paraList.Rows[10].Cells[2].Value = mNowGroupSetting.nTC.ToString();
+            dgv_paraList.Rows[GroupRowsIndex.TestTC].Cells[2].Value = mNowGroupSetting.nTC.ToString();
         }
 
         /// <summary>
@@ -516,34 +516,34 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
 
             // Grid rows 11..26 are the sixteen scene rows created in a loop in dgv_device_Init.
             // Row 11 maps to scene index 0.
-            if ((pRowsId >= 11) && (pRowsId <= 26))
+            if ((pRowsId >= DeviceRowsIndex.SceneLevel) && (pRowsId < DeviceRowsIndex.TestLevel))
             {
-                mNowDeviceSetting.nConfig.nSceneLevel[pRowsId - 11] = pValue;
+                mNowDeviceSetting.nConfig.nSceneLevel[pRowsId - DeviceRowsIndex.SceneLevel] = pValue;
             }
             else
             switch (pRowsId)
             {
-                case 1: mNowDeviceSetting.nDesc = pText;
+                case DeviceRowsIndex.Desc: mNowDeviceSetting.nDesc = pText;
                     break;
-                case 5: mNowDeviceSetting.nConfig.nFadeRate = pValue;
+                case DeviceRowsIndex.FadeRate: mNowDeviceSetting.nConfig.nFadeRate = pValue;
                     break;
-                case 4: mNowDeviceSetting.nConfig.nFadeTime = pValue;
+                case DeviceRowsIndex.FadeTime: mNowDeviceSetting.nConfig.nFadeTime = pValue;
                     break;
-                case 7: mNowDeviceSetting.nConfig.nMinLevel = pValue;
+                case DeviceRowsIndex.MinLevel: mNowDeviceSetting.nConfig.nMinLevel = pValue;
                     break;
-                case 6: mNowDeviceSetting.nConfig.nMaxLevel = pValue;
+                case DeviceRowsIndex.MaxLevel: mNowDeviceSetting.nConfig.nMaxLevel = pValue;
                     break;
-                case 8: mNowDeviceSetting.nConfig.nPowerOnLevel = pValue;
+                case DeviceRowsIndex.PowerOnLevel: mNowDeviceSetting.nConfig.nPowerOnLevel = pValue;
                     break;
-                case 9: mNowDeviceSetting.nConfig.nSystemFailureLevel = pValue;
-                    break;
-
-                case 27: mNowDeviceSetting.nTestLevel = pValue;
-                    break;
-                case 28: mNowDeviceSetting.nGotoScene = pValue;
+                case DeviceRowsIndex.FailureLevel: mNowDeviceSetting.nConfig.nSystemFailureLevel = pValue;
                     break;
 
-                case 3:
+                case DeviceRowsIndex.TestLevel: mNowDeviceSetting.nTestLevel = pValue;
+                    break;
+                case DeviceRowsIndex.GoToScene: mNowDeviceSetting.nGotoScene = pValue;
+                    break;
+
+                case DeviceRowsIndex.Group:
                     mNowDeviceSetting.nConfig.nGroupNo = pValue;
 
                     // Group selection comes from the combo index. Indexes 0..7 set one bit in the
@@ -576,7 +576,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
                         }
                     }
                     break;
-                case 29:
+                case DeviceRowsIndex.TestTC:
                     int _temp = 3000;
                     try
                     {
@@ -589,7 +589,7 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
                     mNowDeviceSetting.nTC = _temp;
                     break;
 
-                case 2:
+                case DeviceRowsIndex.DevType:
                     break;
             }
 
@@ -609,51 +609,51 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
         {
             if (mModifyNo > 63) return;
 
-            dgv_paraList.Rows[0].Cells[2].Value = (mModifyNo + 1).ToString();
+            dgv_paraList.Rows[DeviceRowsIndex.Addr].Cells[2].Value = (mModifyNo + 1).ToString();
             if (mNowDeviceSetting.nDesc == null) mNowDeviceSetting.nDesc = "";
-            dgv_paraList.Rows[1].Cells[2].Value = mNowDeviceSetting.nDesc;
+            dgv_paraList.Rows[DeviceRowsIndex.Desc].Cells[2].Value = mNowDeviceSetting.nDesc;
             if (mNowDeviceSetting.nConfig.nFadeRate >= 16) mNowDeviceSetting.nConfig.nFadeRate = 16;
-            dgv_paraList.Rows[5].Cells[2].Value = dalicomm.dicFadeRate[mNowDeviceSetting.nConfig.nFadeRate];
+            dgv_paraList.Rows[DeviceRowsIndex.FadeRate].Cells[2].Value = dalicomm.dicFadeRate[mNowDeviceSetting.nConfig.nFadeRate];
             if (mNowDeviceSetting.nConfig.nFadeTime >= 16) mNowDeviceSetting.nConfig.nFadeTime = 16;
-            dgv_paraList.Rows[4].Cells[2].Value = dalicomm.dicFadeTime[mNowDeviceSetting.nConfig.nFadeTime];
+            dgv_paraList.Rows[DeviceRowsIndex.FadeTime].Cells[2].Value = dalicomm.dicFadeTime[mNowDeviceSetting.nConfig.nFadeTime];
             if (mNowDeviceSetting.nConfig.nMinLevel >= 256) mNowDeviceSetting.nConfig.nMinLevel = 256;
-            dgv_paraList.Rows[7].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nMinLevel];
+            dgv_paraList.Rows[DeviceRowsIndex.MinLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nMinLevel];
             if (mNowDeviceSetting.nConfig.nMaxLevel >= 256) mNowDeviceSetting.nConfig.nMaxLevel = 256;
-            dgv_paraList.Rows[6].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nMaxLevel];
+            dgv_paraList.Rows[DeviceRowsIndex.MaxLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nMaxLevel];
             if (mNowDeviceSetting.nConfig.nPowerOnLevel >= 256) mNowDeviceSetting.nConfig.nPowerOnLevel = 256;
-            dgv_paraList.Rows[8].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nPowerOnLevel];
+            dgv_paraList.Rows[DeviceRowsIndex.PowerOnLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nPowerOnLevel];
             if (mNowDeviceSetting.nConfig.nSystemFailureLevel >= 256) mNowDeviceSetting.nConfig.nSystemFailureLevel = 256;
-            dgv_paraList.Rows[9].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nSystemFailureLevel];
+            dgv_paraList.Rows[DeviceRowsIndex.FailureLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nSystemFailureLevel];
 
             if (mNowDeviceSetting.nGotoScene >= 16) mNowDeviceSetting.nGotoScene = 16;
-            dgv_paraList.Rows[28].Cells[2].Value = dalicomm.dicScene[mNowDeviceSetting.nGotoScene];
+            dgv_paraList.Rows[DeviceRowsIndex.GoToScene].Cells[2].Value = dalicomm.dicScene[mNowDeviceSetting.nGotoScene];
 
             // The test level is capped at 254 here. The send handlers also refuse any value above
             // 254.
             if (mNowDeviceSetting.nTestLevel > 254) mNowDeviceSetting.nTestLevel = 254;
-            dgv_paraList.Rows[27].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nTestLevel];
+            dgv_paraList.Rows[DeviceRowsIndex.TestLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nTestLevel];
             if (mNowDeviceSetting.nConfig.nPhysMinLevel > 254) mNowDeviceSetting.nConfig.nPhysMinLevel = 254;
-            dgv_paraList.Rows[10].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nPhysMinLevel];
+            dgv_paraList.Rows[DeviceRowsIndex.PhysMinLevel].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nPhysMinLevel];
 
             // The displayed group is taken again from the two mask registers, not from the stored
             // group number. This keeps the grid in step with the masks after a read or a restore.
             mNowDeviceSetting.nConfig.nGroupNo = dalidev.GetGroupNobyRegValue(mNowDeviceSetting.nConfig.nGroup0_7, mNowDeviceSetting.nConfig.nGroup8_15);
             if (mNowDeviceSetting.nConfig.nGroupNo > 15)
-                dgv_paraList.Rows[3].Cells[2].Value = ResourceCulture.GetString("lbl_Not_Join");
+                dgv_paraList.Rows[DeviceRowsIndex.Group].Cells[2].Value = ResourceCulture.GetString("lbl_Not_Join");
             else
-                dgv_paraList.Rows[3].Cells[2].Value = dalicomm.dicGroupNo[mNowDeviceSetting.nConfig.nGroupNo];
+                dgv_paraList.Rows[DeviceRowsIndex.Group].Cells[2].Value = dalicomm.dicGroupNo[mNowDeviceSetting.nConfig.nGroupNo];
             // The device type is known only after the unit has answered. Offline units show a
             // dash.
             if (mNowDeviceSetting.nConfig.nOnline)
-                dgv_paraList.Rows[2].Cells[2].Value = mNowDeviceSetting.nConfig.nDeviceTye;
+                dgv_paraList.Rows[DeviceRowsIndex.DevType].Cells[2].Value = mNowDeviceSetting.nConfig.nDeviceTye;
             else
-                dgv_paraList.Rows[2].Cells[2].Value = "-";
+                dgv_paraList.Rows[DeviceRowsIndex.DevType].Cells[2].Value = "-";
 
-            dgv_paraList.Rows[29].Cells[2].Value = mNowDeviceSetting.nTC.ToString();            
+            dgv_paraList.Rows[DeviceRowsIndex.TestTC].Cells[2].Value = mNowDeviceSetting.nTC.ToString();            
             for (int i = 0; i < 16; i++)
             {
                 if (mNowDeviceSetting.nConfig.nSceneLevel[i] >= 256) mNowDeviceSetting.nConfig.nSceneLevel[i] = 256;
-                dgv_paraList.Rows[11 + i].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nSceneLevel[i]];
+                dgv_paraList.Rows[DeviceRowsIndex.SceneLevel + i].Cells[2].Value = dalicomm.dicDT6CurveM[mNowDeviceSetting.nConfig.nSceneLevel[i]];
             }
         }
 
@@ -666,33 +666,33 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             // code pushes unknown values to 256 or 16, so those fields drop out of the write here.
             if (mNowGroupSetting.nConfig.nMinLevel <= 255)
             {
-                _wcmd.Add(0x2B);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_MIN_LEVEL);
                 _wcmd.Add((byte)mNowGroupSetting.nConfig.nMinLevel);
             }
             if (mNowGroupSetting.nConfig.nMaxLevel <= 255)
             {
-                _wcmd.Add(0x2A);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_MAX_LEVEL);
                 _wcmd.Add((byte)mNowGroupSetting.nConfig.nMaxLevel);
             }
             if (mNowGroupSetting.nConfig.nFadeRate <= 15)
             {
-                _wcmd.Add(0x2F);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_FADE_RATE);
                 _wcmd.Add((byte)mNowGroupSetting.nConfig.nFadeRate);
             }
             if (mNowGroupSetting.nConfig.nFadeTime <= 15)
             {
-                _wcmd.Add(0x2E);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_FADE_TIME);
                 _wcmd.Add((byte)mNowGroupSetting.nConfig.nFadeTime);
             }
 
             if (mNowGroupSetting.nConfig.nPowerOnLevel <= 255)
             {
-                _wcmd.Add(0x2D);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_POWER_ON_LEVEL);
                 _wcmd.Add((byte)mNowGroupSetting.nConfig.nPowerOnLevel);
             }
             if (mNowGroupSetting.nConfig.nSystemFailureLevel <= 255)
             {
-                _wcmd.Add(0x2C);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_SYS_FAILURE_LEVEL);
                 _wcmd.Add((byte)mNowGroupSetting.nConfig.nSystemFailureLevel);
             }
             // Groups 0..15 are addressed as 0x80 plus the group number (group 3 goes out as 0x83).
@@ -728,40 +728,40 @@ namespace Knx.Sdk.Demos.DcaApp.daliform.subform
             for (int i = 0; i < 16; i++)
             {
                 if (mNowDeviceSetting.nConfig.nSceneLevel[i] > 255) continue;
-                _wcmd.Add((byte)(0x40 + i));
+                _wcmd.Add((byte)(DALI_CList.STORE_DTR_AS_SCENE_B + i));
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nSceneLevel[i]);
 
             }
 
             if (mNowDeviceSetting.nConfig.nMinLevel <= 255)
             {
-                _wcmd.Add(0x2B);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_MIN_LEVEL);
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nMinLevel);
             }
             if (mNowDeviceSetting.nConfig.nMaxLevel <= 255)
             {
-                _wcmd.Add(0x2A);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_MAX_LEVEL);
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nMaxLevel);
             }
             if (mNowDeviceSetting.nConfig.nFadeRate <= 15)
             {
-                _wcmd.Add(0x2F);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_FADE_RATE);
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nFadeRate);
             }
             if (mNowDeviceSetting.nConfig.nFadeTime <= 15)
             {
-                _wcmd.Add(0x2E);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_FADE_TIME);
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nFadeTime);
             }
 
             if (mNowDeviceSetting.nConfig.nPowerOnLevel <= 255)
             {
-                _wcmd.Add(0x2D);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_POWER_ON_LEVEL);
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nPowerOnLevel);
             }
             if (mNowDeviceSetting.nConfig.nSystemFailureLevel <= 255)
             {
-                _wcmd.Add(0x2C);
+                _wcmd.Add((byte)DALI_CList.STORE_DTR_AS_SYS_FAILURE_LEVEL);
                 _wcmd.Add((byte)mNowDeviceSetting.nConfig.nSystemFailureLevel);
             }
 
