@@ -126,6 +126,19 @@ namespace FalconDemo.bus
             mDaliNowCmd = new DaliCmdOnce();
         }
 
+        /// <summary>
+        /// Takes the next request under the queue's SyncRoot; null when a terminate has emptied the
+        /// queue since it was counted.
+        /// </summary>
+        static object dequeue_dali_cmd()
+        {
+            lock (mDaliCmds.SyncRoot)
+            {
+                if (mDaliCmds.Count > 0) return mDaliCmds.Dequeue();
+            }
+            return null;
+        }
+
         // 线程方法队列处理方法
         static void process_dalibus_cmd()
         {
@@ -153,12 +166,7 @@ namespace FalconDemo.bus
                     else
                     {
                         mQueueLock = true;
-                        object MNext = null;
-                        lock (mDaliCmds.SyncRoot)
-                        {
-                            // A terminate may have emptied the queue since it was counted.
-                            if (mDaliCmds.Count > 0) MNext = mDaliCmds.Dequeue();
-                        }
+                        object MNext = dequeue_dali_cmd();
                         mQueueLock = false;
                         if (MNext == null) continue;
                         MDaliReq = (DaliCmdReq)MNext;
@@ -264,11 +272,7 @@ namespace FalconDemo.bus
                         if (!mDaliNowCmd.nIsProcess)
                         {
                             mQueueLock = true;
-                            object MNext = null;
-                            lock (mDaliCmds.SyncRoot)
-                            {
-                                if (mDaliCmds.Count > 0) MNext = mDaliCmds.Dequeue();
-                            }
+                            object MNext = dequeue_dali_cmd();
                             mQueueLock = false;
                             if (MNext == null) continue;
                             DaliCmdReq MDaliReq = (DaliCmdReq)MNext;
